@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuestParameter : LoadSceneParameter
+{
+	public Dungeon dungeon;
+}

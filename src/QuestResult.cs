@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class QuestResult : LoadSceneParameter
+{
+	public int point;
+	public long gold;
+	
+	public string dungeonId;
+	public bool isClear;
+	public bool isFirstClear;
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Blinks a text mesh the same way; Commit is needed for the alpha change to show.
+/// </summary>
+public class TwincleTextMesh : MonoBehaviour
+{
+    private tk2dTextMesh textMesh;
+    public float duration = 0.5f;
+    
+    void Awake()
+    {
+        textMesh = GetComponent<tk2dTextMesh>();
+    }
+    
+    void OnEnable()
+    {
+        StartCoroutine(Twincle());
+    }
+    
+    IEnumerator Twincle()
+    {
+        while (enabled) {
+            yield return new WaitForSeconds(duration);
+            ToggleAlpha();
+        }
+    }
+    
+    void ToggleAlpha()
+    {
+        Color color = textMesh.color;
+        // Any nonzero alpha goes to 0, and 0 goes to fully opaque.
+        color.a = color.a == 0f ? 1 : 0;
+        textMesh.color = color;
+        textMesh.Commit();
+    }
+}
