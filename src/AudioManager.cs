@@ -110,7 +110,7 @@ public class AudioManager : MonoBehaviour
         Destroy(seAudioSourceObject);
     }
 
-    public static IEnumerator PlayClip(string name, bool pauseBGM)
+    public static IEnumerator PlayClip(string name, bool pauseBGM = false)
     {
         yield return instance.StartCoroutine(instance.DoPlayClip(name, pauseBGM));
     }

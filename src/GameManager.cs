@@ -489,7 +489,7 @@ public class GameManager : MonoBehaviour {
         // above.
         if (spirit.CanGiveDamage()) {
             var isCritical = false;
-            var damage = spirit.CalculateDamage(currentMonster, out isCritical);
+            var damage = spirit.CalculateDamage(currentMonster, ref isCritical);
             StartCoroutine(AudioManager.PlayClip(isCritical ? "attackCritical" : "attack", false));
             gameViewController.monsterAnchor.TakeDamage(damage);
             DisplayMonsterDamage(damage);

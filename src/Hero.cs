@@ -154,7 +154,7 @@ public class Hero : MonoBehaviour
 	/// lies between 36 and 43. A critical hit uses 1.5 times the attack. The result is never below
 	/// 0.
 	/// </summary>
-	public static int CalculateDamage(float attack, float defense, bool isCritical)
+	public static int CalculateDamage(float attack, float defense, bool isCritical = false)
 	{
 		float origin;
 		if (isCritical) {

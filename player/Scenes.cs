@@ -1,0 +1,70 @@
+// The console player's scenes: registers each scene's builder and the resources the scripts load.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	public static void Register()
+	{
+		EngineHost.RegisterScene("01_Title", Title);
+		EngineHost.RegisterScene("02_Main", Main);
+		EngineHost.RegisterScene("03_Quest", Quest);
+		EngineHost.RegisterScene("04_Ending", Ending);
+		EngineHost.RegisterScene("99_Loading", Loading);
+		EngineHost.RegisterResource("SpriteCollectionManager", SpriteCollections().gameObject);
+	}
+
+	static SpriteCollectionManager SpriteCollections()
+	{
+		var manager = Kit.Prefab<SpriteCollectionManager>("SpriteCollectionManager");
+		string[] names = { "MonsterSprites_01_Introduction", "MonsterSprites_02_Intermediate", "MonsterSprites_03_Advanced", "MonsterSprites_04_Legend" };
+		manager.collections = new tk2dSpriteCollection[names.Length];
+		for (int i = 0; i < names.Length; i++) {
+			var collection = new GameObject(names[i]);
+			collection.transform.parent = manager.transform;
+			manager.collections[i] = collection.AddComponent<tk2dSpriteCollection>();
+		}
+		return manager;
+	}
+
+	/// <summary>The scene's camera, tagged MainCamera, with the toolkit's camera on it.</summary>
+	static Camera MainCamera()
+	{
+		var camera = Kit.Make<Camera>("Main Camera");
+		camera.gameObject.tag = "MainCamera";
+		camera.gameObject.AddComponent<tk2dCamera>();
+		return camera;
+	}
+
+	/// <summary>The scene's audio manager: music on a looping source, and the effects it plays.</summary>
+	static AudioManager Audio(params string[] clipNames)
+	{
+		var audio = Kit.Make<AudioManager>("AudioManager");
+		audio.bgmAudioSource.clip = EngineHost.NewClip("bgm", 60);
+		audio.bgmAudioSource.loop = true;
+		audio.seAudioSourcePrefab.AddComponent<AudioSource>();
+		audio.clipNames = clipNames;
+		audio.clips = Kit.Clips(clipNames);
+		audio.loopableClipNames = new string[0];
+		audio.loopableAudioSources = new LoopableAudioSource[0];
+		return audio;
+	}
+
+	static void Title()
+	{
+		Kit.NewScene();
+		MainCamera();
+		Audio("buttonStartGame");
+		Kit.Make<LoadSceneManager>("LoadSceneManager");
+		var title = Kit.Make<TitleController>("TitleController");
+		title.subtitles = new GameObject[2];
+		Kit.Fill(title);
+		foreach (var subtitle in title.subtitles) subtitle.AddComponent<tk2dTextMesh>().text = "";
+	}
+
+	static void Loading()
+	{
+		Kit.NewScene();
+		MainCamera();
+		Kit.Make<LoadSceneManager>("LoadSceneManager");
+	}
+}

@@ -1,0 +1,69 @@
+// Test base: every test starts the game afresh (no objects, no saved game in a temporary folder,
+// the game's singletons and static handlers cleared), as a new start of the program would.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+	protected readonly string saveFolder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+	protected readonly StringWriter output = new StringWriter();
+	GamePlayer player;
+
+	protected GameTest()
+	{
+		EngineHost.Reset();
+		Directory.CreateDirectory(saveFolder);
+		EngineHost.SetSaveFolder(saveFolder);
+		ClearStatics();
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		ClearStatics();
+		Directory.Delete(saveFolder, true);
+	}
+
+	/// <summary>Drops the game's singletons and static event handlers, as a new start of the program.</summary>
+	protected static void ClearStatics()
+	{
+		foreach (var type in typeof(GameData).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)) {
+			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+				if (field.IsLiteral || field.IsInitOnly) continue;
+				var fieldType = field.FieldType;
+				if (typeof(UnityEngine.Object).IsAssignableFrom(fieldType) || typeof(Delegate).IsAssignableFrom(fieldType) || fieldType == type) {
+					field.SetValue(null, null);
+				}
+			}
+		}
+		typeof(LoadSceneManager).GetField("sceneNameToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+	}
+
+	/// <summary>The console player on the game's scenes, started at the title.</summary>
+	protected GamePlayer Player()
+	{
+		player = new GamePlayer(output);
+		player.Start();
+		return player;
+	}
+
+	/// <summary>Runs player commands, one a line, and returns what they printed.</summary>
+	protected string Play(string commands)
+	{
+		if (player == null) Player();
+		var start = output.GetStringBuilder().Length;
+		foreach (var line in commands.Split('\n')) player.Execute(line);
+		return output.ToString().Substring(start);
+	}
+
+	protected static void Step(float seconds)
+	{
+		for (int i = (int)Math.Round(seconds / GamePlayer.Frame); i > 0; i--) EngineHost.Step(GamePlayer.Frame);
+	}
+}
