@@ -11,6 +11,7 @@ public static partial class Scenes
 		MainCamera();
 		var fallback = new GameObject("fallbackAudioSource").AddComponent<AudioSource>();
 		fallback.clip = EngineHost.NewClip("ending", 60);
+		fallback.playOnAwake = false;
 		var ending = Kit.Make<EndingViewController>("EndingViewController");
 		ending.staffrollTextMesh.text = "Staff\n\nPlanning\nProgram\nGraphics\nSound\n\nThank you for playing!";
 	}

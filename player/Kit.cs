@@ -113,14 +113,29 @@ public static class Kit
 		return null;
 	}
 
-	/// <summary>Slash-separated names from the root down to this object.</summary>
+	/// <summary>
+	/// Slash-separated names from the root down to this object; siblings of the same name (copies
+	/// a script made) get their index among them, e.g. "rows/row(Clone)[1]".
+	/// </summary>
 	public static string PathOf(GameObject gameObject)
 	{
-		var path = gameObject.name;
+		var path = NameOf(gameObject.transform);
 		for (var parent = gameObject.transform.parent; parent != null; parent = parent.parent) {
-			path = parent.gameObject.name + "/" + path;
+			path = NameOf(parent) + "/" + path;
 		}
 		return path;
+	}
+
+	static string NameOf(Transform transform)
+	{
+		var name = transform.gameObject.name;
+		if (transform.parent == null) return name;
+		int index = 0, count = 0;
+		foreach (Transform sibling in transform.parent) {
+			if (sibling == transform) index = count;
+			if (sibling.gameObject.name == name) count++;
+		}
+		return count > 1 ? name + "[" + index + "]" : name;
 	}
 
 	public static IEnumerable<T> Live<T>() where T : Component

@@ -73,6 +73,7 @@ public static partial class Scenes
 		for (int i = 0; i < battleTracks.Length; i++) {
 			var track = audio.loopableAudioSources[i];
 			track.audioSource.clip = EngineHost.NewClip(battleTracks[i], 60);
+			track.audioSource.playOnAwake = false;
 			track.loopIn = 4.772f;
 			track.loopOut = 53.345f;
 		}

@@ -56,9 +56,19 @@ public static partial class Scenes
 		Audio("buttonStartGame");
 		Kit.Make<LoadSceneManager>("LoadSceneManager");
 		var title = Kit.Make<TitleController>("TitleController");
-		title.subtitles = new GameObject[2];
+		title.subtitles = new GameObject[1];
 		Kit.Fill(title);
-		foreach (var subtitle in title.subtitles) subtitle.AddComponent<tk2dTextMesh>().text = "";
+		Label(title.subtitles[0].AddComponent<tk2dTextMesh>(), "Label.TapToStart");
+	}
+
+	/// <summary>A label whose text comes from the language file, as the scenes' labels do.</summary>
+	static LocalizeTextMesh Label(tk2dTextMesh textMesh, string key)
+	{
+		var label = textMesh.gameObject.AddComponent<LocalizeTextMesh>();
+		label.key = key;
+		label.scaleLanguages = new string[0];
+		label.scales = new float[0];
+		return label;
 	}
 
 	static void Loading()

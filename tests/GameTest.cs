@@ -62,6 +62,26 @@ public abstract class GameTest : IDisposable
 		return output.ToString().Substring(start);
 	}
 
+	/// <summary>A fresh start of the program on the same save folder; returns the reloaded game data.</summary>
+	protected GameData Restart()
+	{
+		ClearStatics();
+		EngineHost.SetSaveFolder(saveFolder);
+		return GameData.Instance;
+	}
+
+	/// <summary>A quest result of the first dungeon, as the quest scene hands it over.</summary>
+	protected static QuestResult Result(int point, long gold, bool isFirstClear = false)
+	{
+		var result = new GameObject("QuestResult").AddComponent<QuestResult>();
+		result.point = point;
+		result.gold = gold;
+		result.dungeonId = "Introduction";
+		result.isClear = true;
+		result.isFirstClear = isFirstClear;
+		return result;
+	}
+
 	protected static void Step(float seconds)
 	{
 		for (int i = (int)Math.Round(seconds / GamePlayer.Frame); i > 0; i--) EngineHost.Step(GamePlayer.Frame);

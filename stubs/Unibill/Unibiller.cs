@@ -88,9 +88,7 @@ public static class Unibiller
 
 	public static int GetPurchaseCount(string id)
 	{
-		int count;
-		string key = CountKey(id);
-		return PlayerPrefs.HasKey(key) && int.TryParse(PlayerPrefs.GetString(key), out count) ? count : 0;
+		return PlayerPrefs.GetInt(CountKey(id), 0);
 	}
 
 	/// <summary>No payment here: every purchase fails.</summary>
@@ -153,7 +151,7 @@ public static class Unibiller
 
 	private static void SetCount(string id, int count)
 	{
-		PlayerPrefs.SetString(CountKey(id), count.ToString());
+		PlayerPrefs.SetInt(CountKey(id), count);
 		PlayerPrefs.Save();
 	}
 }

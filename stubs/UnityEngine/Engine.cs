@@ -207,8 +207,9 @@ internal static class Engine {
 				Kill(co);
 				return;
 			}
+			// A routine that ran to its end finishes (resuming its waiters) even if it turned its own object off on the way.
+			if (!more) { co.killed = false; Finish(co); return; }
 			if (co.done) return;
-			if (!more) { Finish(co); return; }
 			object y = co.routine.Current;
 			co.wait = y;
 			if (y is Coroutine inner) {
@@ -416,7 +417,6 @@ internal static class Engine {
 	internal static bool inStep;
 
 	internal static void Step(float seconds) {
-		if (pendingScene != null) SwitchScene(pendingScene);
 		inStep = true;
 		try {
 			Time.frame++;

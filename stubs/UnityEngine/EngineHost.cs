@@ -21,7 +21,7 @@ public static class EngineHost {
 
 	// One frame: time advances by seconds * timeScale; Start (before the first Update), Update,
 	// coroutines, LateUpdate; then end-of-frame destruction, background loads and a pending scene
-	// switch. A switch requested outside a step happens at the start of the next one.
+	// switch. A switch requested outside a step (a tap) happens at the end of the next one.
 	public static void Step(float seconds) { Engine.Step(seconds); }
 
 	// Steps frames of the given length until that much time has passed.
