@@ -4,11 +4,11 @@ using System.Collections;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Only a host for coroutines that the game's callers would run on their own objects.</summary>
-public class CoroutineHost : MonoBehaviour {}
-
 public class EngineTests : GameTest
 {
+	/// <summary>Only a host for coroutines that the game's callers would run on their own objects.</summary>
+	public class CoroutineHost : MonoBehaviour {}
+
 	/// <summary>A main view with its texts and buttons, none of the other views.</summary>
 	static MainViewController MainView()
 	{

@@ -13,6 +13,9 @@ public abstract class GameTest : IDisposable
 {
 	protected readonly string saveFolder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 	protected readonly StringWriter output = new StringWriter();
+	/// <summary>The engine's log (standard error) during the test.</summary>
+	protected readonly StringWriter log = new StringWriter();
+	readonly TextWriter standardError = Console.Error;
 	GamePlayer player;
 
 	protected GameTest()
@@ -21,12 +24,14 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(saveFolder);
 		EngineHost.SetSaveFolder(saveFolder);
 		ClearStatics();
+		Console.SetError(log);
 	}
 
 	public void Dispose()
 	{
 		EngineHost.Reset();
 		ClearStatics();
+		Console.SetError(standardError);
 		Directory.Delete(saveFolder, true);
 	}
 
