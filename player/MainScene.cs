@@ -49,6 +49,7 @@ public static partial class Scenes
 		dungeonRow.uiItem = Kit.With<tk2dUIItem>(dungeonRow);
 		Kit.With<tk2dSlicedSprite>(dungeonRow);
 		Kit.Fill(dungeonRow);
+		dungeonRow.clearTextMesh.text = "Clear";
 
 		var shop = Kit.Make<ShopViewController>("shopViewController");
 		shop.setSpiritButtons = new SetSpiritButton[3];
@@ -73,6 +74,10 @@ public static partial class Scenes
 
 		var spirits = shop.spiritCollectionViewController;
 		Kit.With<tk2dUIItem>(spirits.itemPrefab);
+		Label(spirits.itemPrefab.setLabel.AddComponent<tk2dTextMesh>(), "Label.Equip");
+		MainLabel(shop.extendSpiritBlockAlertViewController, "Label.ExtendSpiritBlock");
+		MainLabel(shop.shopHelpAlertViewController, "Label.ShopHelp");
+		MainLabel(shop.allSpiritsLevelMaxAlertViewController, "Label.AllSpiritsLevelMax");
 		Sliced(spirits.spiritDetailAlertViewController.setButtonItem);
 
 		var monsters = MainPart<MonsterCollectionViewController>("monsterCollectionViewController", null);
@@ -84,6 +89,11 @@ public static partial class Scenes
 		Kit.Fill(monsters);
 		var preferences = MainPart<PreferenceViewController>("preferenceViewController", null);
 		preferences.monsterCollectionViewController = monsters;
+		// The toggle only shows the setting: its row button changes it.
+		var notice = MainPart<tk2dUIToggleButton>("staminaNotificationToggleButton", preferences.gameObject);
+		notice.uiItem = Kit.With<tk2dUIItem>(notice);
+		notice.uiItem.enabled = false;
+		preferences.staminaNotificationToggleButton = notice;
 		Kit.Fill(preferences);
 		main.preferenceViewController = preferences;
 		ui.preferenceViewController = preferences;
@@ -92,6 +102,7 @@ public static partial class Scenes
 		var ending = Kit.With<AudioSource>(result.endingParameterPrefab);
 		ending.clip = EngineHost.NewClip("ending", 60);
 		ending.playOnAwake = false;
+		MainLabel(result.levelUpAlertViewController, "Label.LevelUp");
 
 		Kit.Fill(main);
 		// The main view is never dismissed: it has no cancel button to show.
@@ -104,6 +115,7 @@ public static partial class Scenes
 		var lines = ui.linesAlertViewController;
 		Kit.With<tk2dUIItem>(lines.characterLines);
 		lines.cancelButton.gameObject.SetActive(false);
+		MainLabel(ui.staminaShopAlertViewController, "Label.StaminaShop");
 
 		// The tutorial masks the very sprites that carry (or sit by) the items the player taps.
 		var tutorial = MainPart<TutorialManager>("TutorialManager", null);
@@ -135,6 +147,12 @@ public static partial class Scenes
 	static T MainPrefab<T>(string name) where T : Component
 	{
 		return EngineHost.NewPrefab(name).AddComponent<T>();
+	}
+
+	/// <summary>The fixed text of an alert, from the language file.</summary>
+	static void MainLabel(Component alert, string key)
+	{
+		Label(MainPart<tk2dTextMesh>("label", alert.gameObject), key);
 	}
 
 	/// <summary>The centered sliced sprite on a button's object.</summary>

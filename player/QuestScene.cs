@@ -57,7 +57,7 @@ public static partial class Scenes
 		var label = QuestPart<LocalizeTextMesh>("label", parent);
 		label.key = key;
 		label.scaleLanguages = new string[0];
-		label.gameObject.AddComponent<tk2dTextMesh>().text = "";
+		label.gameObject.AddComponent<tk2dTextMesh>().text = Utils.Translate(key);
 	}
 
 	/// <summary>The effects the quest scripts play (each spirit plays its id) and the battle tracks.</summary>

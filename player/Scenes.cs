@@ -16,7 +16,7 @@ public static partial class Scenes
 	static SpriteCollectionManager SpriteCollections()
 	{
 		var manager = Kit.Prefab<SpriteCollectionManager>("SpriteCollectionManager");
-		string[] names = { "MonsterSprites_01_Introduction", "MonsterSprites_02_Intermediate", "MonsterSprites_03_Advanced", "MonsterSprites_04_Legend" };
+		string[] names = { "MonsterSprites_01_Introduction", "MonsterSprites_02_Expert", "MonsterSprites_03_Master", "MonsterSprites_04_Legend" };
 		manager.collections = new tk2dSpriteCollection[names.Length];
 		for (int i = 0; i < names.Length; i++) {
 			var collection = new GameObject(names[i]);
