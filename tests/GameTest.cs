@@ -48,6 +48,7 @@ public abstract class GameTest : IDisposable
 			}
 		}
 		typeof(LoadSceneManager).GetField("sceneNameToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		TapjoyPlugin.ResetForTest();
 	}
 
 	/// <summary>The console player on the game's scenes, started at the title.</summary>
@@ -62,9 +63,10 @@ public abstract class GameTest : IDisposable
 	protected string Play(string commands)
 	{
 		if (player == null) Player();
-		var start = output.GetStringBuilder().Length;
+		var text = output.GetStringBuilder();
+		var start = text.Length;
 		foreach (var line in commands.Split('\n')) player.Execute(line);
-		return output.ToString().Substring(start);
+		return text.ToString(start, text.Length - start);
 	}
 
 	/// <summary>A fresh start of the program on the same save folder; returns the reloaded game data.</summary>
@@ -85,6 +87,40 @@ public abstract class GameTest : IDisposable
 		result.isClear = true;
 		result.isFirstClear = isFirstClear;
 		return result;
+	}
+
+	/// <summary>
+	/// From the title into a dungeon's quest as the item choice's play button leads there (a quest
+	/// parameter, then the loading scene), the game data set up first (test data, then setUp); the
+	/// tutorial is over unless a step is given.
+	/// </summary>
+	protected void EnterQuest(GameManager.TestData data = null, int dungeon = 0, int tutorialStep = 99, Action<GameData> setUp = null)
+	{
+		Player();
+		Play("wait 1");
+		if (data != null) GameData.Instance.SetTestData(data);
+		if (setUp != null) setUp(GameData.Instance);
+		if (tutorialStep > 0) GameData.Instance.tutorialStep = tutorialStep;
+		new GameObject("QuestParameter").AddComponent<QuestParameter>().dungeon = Dungeon.Dungeons[dungeon];
+		LoadSceneManager.LoadQuestScene();
+		WaitFor(LoadSceneManager.IsQuestSceneLoaded, 1);
+	}
+
+	/// <summary>Steps frames until the condition holds, for at most limit seconds of game time.</summary>
+	protected static void WaitFor(Func<bool> condition, float limit = 30)
+	{
+		for (int i = (int)(limit / GamePlayer.Frame); i > 0 && !condition(); i--) EngineHost.Step(GamePlayer.Frame);
+		Assert.True(condition(), "not within " + limit + " s");
+	}
+
+	/// <summary>
+	/// Starts the player and taps through the title to the main screen; unless the tutorial is
+	/// wanted, it is marked finished first (its own step setter), as after an earlier play.
+	/// </summary>
+	protected string ToMainScreen(bool tutorial = false)
+	{
+		if (!tutorial) GameData.Instance.tutorialStep = GameData.TutorialStepFinished;
+		return Play("wait 3\ntap background\nwait 4");
 	}
 
 	protected static void Step(float seconds)

@@ -125,18 +125,6 @@ public static class Unibiller
 		if (onPurchaseRefunded != null) onPurchaseRefunded(item);
 	}
 
-	/// <summary>Test only: forgets the products and every listener (purchase counts stay in PlayerPrefs).</summary>
-	public static void ResetForTest()
-	{
-		items = new List<PurchasableItem>();
-		onBillerReady = null;
-		onPurchaseComplete = null;
-		onPurchaseCancelled = null;
-		onPurchaseFailed = null;
-		onPurchaseRefunded = null;
-		onTransactionsRestored = null;
-	}
-
 	private static PurchasableItem ItemForTest(string id)
 	{
 		var item = GetPurchasableItemById(id);
