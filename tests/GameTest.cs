@@ -91,15 +91,14 @@ public abstract class GameTest : IDisposable
 
 	/// <summary>
 	/// From the title into a dungeon's quest as the item choice's play button leads there (a quest
-	/// parameter, then the loading scene), the game data set up first (test data, then setUp); the
+	/// parameter, then the loading scene), the game data set up first with the test data; the
 	/// tutorial is over unless a step is given.
 	/// </summary>
-	protected void EnterQuest(GameManager.TestData data = null, int dungeon = 0, int tutorialStep = 99, Action<GameData> setUp = null)
+	protected void EnterQuest(GameManager.TestData data = null, int dungeon = 0, int tutorialStep = 99)
 	{
 		Player();
 		Play("wait 1");
 		if (data != null) GameData.Instance.SetTestData(data);
-		if (setUp != null) setUp(GameData.Instance);
 		if (tutorialStep > 0) GameData.Instance.tutorialStep = tutorialStep;
 		new GameObject("QuestParameter").AddComponent<QuestParameter>().dungeon = Dungeon.Dungeons[dungeon];
 		LoadSceneManager.LoadQuestScene();

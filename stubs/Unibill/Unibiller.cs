@@ -71,11 +71,6 @@ public static class Unibiller
 		if (onBillerReady != null) onBillerReady(UnibillState.SUCCESS);
 	}
 
-	public static PurchasableItem[] AllPurchasableItems
-	{
-		get { return items.ToArray(); }
-	}
-
 	public static PurchasableItem[] AllConsumablePurchasableItems
 	{
 		get { return items.FindAll(i => i.PurchaseType == PurchaseType.Consumable).ToArray(); }

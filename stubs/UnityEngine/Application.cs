@@ -20,15 +20,13 @@ public static class Application {
 }
 
 public static class Time {
-	internal static double now, real;
+	internal static double now;
 	internal static float dt, scale = 1;
 	internal static int frame;
 
 	public static float time { get { return (float)now; } }
 	public static float deltaTime { get { return dt; } }
 	public static float timeScale { get { return scale; } set { scale = value; } }
-	public static float realtimeSinceStartup { get { return (float)real; } }
-	public static int frameCount { get { return frame; } }
 }
 
 public static class Screen {

@@ -420,7 +420,6 @@ internal static class Engine {
 		inStep = true;
 		try {
 			Time.frame++;
-			Time.real += seconds;
 			Time.dt = seconds * Time.scale;
 			Time.now += Time.dt;
 			foreach (var c in LiveComponents()) if (!c.destroyed && (!(c is Behaviour b) || b._enabled)) c.Tick(seconds, Time.dt);
@@ -496,7 +495,7 @@ internal static class Engine {
 		resources.Clear();
 		loads.Clear();
 		pendingScene = null;
-		Time.now = Time.real = 0;
+		Time.now = 0;
 		Time.dt = 0;
 		Time.scale = 1;
 		Time.frame = 0;

@@ -154,8 +154,6 @@ public struct Color {
 	public static Color black { get { return new Color(0, 0, 0, 1); } }
 	public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
 	public static Color red { get { return new Color(1, 0, 0, 1); } }
-	public static Color green { get { return new Color(0, 1, 0, 1); } }
-	public static Color blue { get { return new Color(0, 0, 1, 1); } }
 	public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f, 1); } }
 	public static Color cyan { get { return new Color(0, 1, 1, 1); } }
 	public static Color clear { get { return new Color(0, 0, 0, 0); } }
@@ -171,10 +169,6 @@ public struct Color {
 public struct Rect {
 	public float x, y, width, height;
 	public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-	public float xMin { get { return x; } }
-	public float yMin { get { return y; } }
-	public float xMax { get { return x + width; } }
-	public float yMax { get { return y + height; } }
 	public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 }
 
@@ -202,8 +196,6 @@ public static class Mathf {
 	public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 	public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 	public static float Floor(float f) { return (float)System.Math.Floor(f); }
-	public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
-	public static int RoundToInt(float f) { return (int)System.Math.Round(f, System.MidpointRounding.ToEven); }
 	public static float Sin(float f) { return (float)System.Math.Sin(f); }
 	public static float Cos(float f) { return (float)System.Math.Cos(f); }
 	public static float Asin(float f) { return (float)System.Math.Asin(f); }

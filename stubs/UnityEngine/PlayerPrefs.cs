@@ -75,12 +75,6 @@ public static class PlayerPrefs {
 		Data.ints.Remove(key);
 		Save();
 	}
-
-	public static void DeleteAll() {
-		Data.strings.Clear();
-		Data.ints.Clear();
-		Save();
-	}
 }
 
 }

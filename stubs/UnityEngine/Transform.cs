@@ -66,7 +66,6 @@ public class Transform : Component, IEnumerable {
 
 	public Transform root { get { return _parent == null ? this : _parent.root; } }
 	public int childCount { get { return _children.Count; } }
-	public Transform GetChild(int index) { return _children[index]; }
 
 	// A child by name, or a path of names separated by '/'.
 	public Transform Find(string name) {

@@ -14,13 +14,6 @@ public class tk2dBaseSprite : MonoBehaviour, tk2dRuntime.ISpriteCollectionForceB
 	public Color color = new Color(1f, 1f, 1f, 1f);
 	public Vector3 scale = new Vector3(1f, 1f, 1f);
 
-	public tk2dSpriteDefinition CurrentSprite {
-		get {
-			if (Collection == null || spriteId < 0 || spriteId >= Collection.spriteDefinitions.Length) return null;
-			return Collection.spriteDefinitions[spriteId];
-		}
-	}
-
 	/// <summary>Shows the named sprite of the current collection.</summary>
 	public bool SetSprite(string name) {
 		return SetSprite(Collection, name);
