@@ -26,12 +26,23 @@ public static class Kit
 	public static Component Make(Type type, string name, GameObject parent)
 	{
 		if (IsShared(type) && shared.ContainsKey(type)) return shared[type];
-		var gameObject = new GameObject(name);
-		if (parent != null) gameObject.transform.parent = parent.transform;
-		var component = gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
+		var component = Part(type, name, parent);
 		if (IsShared(type)) shared[type] = component;
 		Fill(component);
 		return component;
+	}
+
+	/// <summary>A child of parent (or a root) with a component of type T, its fields left empty.</summary>
+	public static T Part<T>(string name, GameObject parent = null) where T : Component
+	{
+		return (T)Part(typeof(T), name, parent);
+	}
+
+	static Component Part(Type type, string name, GameObject parent)
+	{
+		var gameObject = new GameObject(name);
+		if (parent != null) gameObject.transform.parent = parent.transform;
+		return gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
 	}
 
 	public static T Prefab<T>(string name) where T : Component

@@ -14,17 +14,17 @@ public static partial class Scenes
 	{
 		Kit.NewScene();
 		// The manager is made first so that it wakes first; its fields are filled last.
-		var ui = MainPart<MainUIManager>("MainUIManager", null);
+		var ui = Kit.Part<MainUIManager>("MainUIManager", null);
 		MainCamera();
 		Audio(mainClips);
 
 		// The gold and gem counters and the add-gem button stay above every view.
 		var header = Kit.Make<HeaderBarController>("headerBarController");
-		var main = MainPart<MainViewController>("mainViewController", null);
-		main.addGemButton = MainPart<tk2dUIItem>("addGemButton", header.gameObject);
+		var main = Kit.Part<MainViewController>("mainViewController", null);
+		main.addGemButton = Kit.Part<tk2dUIItem>("addGemButton", header.gameObject);
 		main.spiritSprites = new tk2dSprite[3];
 		main.spiritBGSprites = new tk2dSprite[3];
-		var mainBar = MainPart<BottomButtonsController>("bottomButtonsController", main.gameObject);
+		var mainBar = Kit.Part<BottomButtonsController>("bottomButtonsController", main.gameObject);
 		mainBar.type = BottomButtonsController.Type.ToSelectDungeon;
 		Kit.Fill(mainBar);
 		Kit.Make<StaminaSubViewController>("staminaSubViewController", main.gameObject);
@@ -36,9 +36,9 @@ public static partial class Scenes
 		itemsBar.type = BottomButtonsController.Type.ToGoQuest;
 		SelectItemRow firstRow = null;
 		foreach (var id in itemIds) {
-			var row = MainPart<SelectItemRow>(id, items.gameObject);
+			var row = Kit.Part<SelectItemRow>(id, items.gameObject);
 			row.itemId = id;
-			row.toggleButton = MainPart<tk2dUIToggleButton>("toggleButton", row.gameObject);
+			row.toggleButton = Kit.Part<tk2dUIToggleButton>("toggleButton", row.gameObject);
 			row.toggleButton.uiItem = Kit.With<tk2dUIItem>(row.toggleButton);
 			Kit.Fill(row);
 			if (firstRow == null) firstRow = row;
@@ -56,7 +56,7 @@ public static partial class Scenes
 		Kit.Fill(shop);
 		for (int i = 0; i < shop.setSpiritButtons.Length; i++) {
 			shop.setSpiritButtons[i].index = i;
-			MainPart<tk2dTextMesh>("label", shop.setSpiritButtons[i].buttonItem.gameObject);
+			Kit.Part<tk2dTextMesh>("label", shop.setSpiritButtons[i].buttonItem.gameObject);
 		}
 
 		// The reveal shows the texts and the buttons only at its end.
@@ -75,22 +75,22 @@ public static partial class Scenes
 		var spirits = shop.spiritCollectionViewController;
 		Kit.With<tk2dUIItem>(spirits.itemPrefab);
 		Label(spirits.itemPrefab.setLabel.AddComponent<tk2dTextMesh>(), "Label.Equip");
-		MainLabel(shop.extendSpiritBlockAlertViewController, "Label.ExtendSpiritBlock");
-		MainLabel(shop.shopHelpAlertViewController, "Label.ShopHelp");
-		MainLabel(shop.allSpiritsLevelMaxAlertViewController, "Label.AllSpiritsLevelMax");
+		Label(shop.extendSpiritBlockAlertViewController.gameObject, "Label.ExtendSpiritBlock");
+		Label(shop.shopHelpAlertViewController.gameObject, "Label.ShopHelp");
+		Label(shop.allSpiritsLevelMaxAlertViewController.gameObject, "Label.AllSpiritsLevelMax");
 		Sliced(spirits.spiritDetailAlertViewController.setButtonItem);
 
-		var monsters = MainPart<MonsterCollectionViewController>("monsterCollectionViewController", null);
-		var cell = MainPrefab<MonsterCollectionItem>("itemPrefab");
+		var monsters = Kit.Part<MonsterCollectionViewController>("monsterCollectionViewController", null);
+		var cell = EngineHost.NewPrefab("itemPrefab").AddComponent<MonsterCollectionItem>();
 		cell.uiItem = Kit.With<tk2dUIItem>(cell);
 		Kit.With<BoxCollider>(cell);
 		Kit.Fill(cell);
 		monsters.itemPrefab = cell;
 		Kit.Fill(monsters);
-		var preferences = MainPart<PreferenceViewController>("preferenceViewController", null);
+		var preferences = Kit.Part<PreferenceViewController>("preferenceViewController", null);
 		preferences.monsterCollectionViewController = monsters;
 		// The toggle only shows the setting: its row button changes it.
-		var notice = MainPart<tk2dUIToggleButton>("staminaNotificationToggleButton", preferences.gameObject);
+		var notice = Kit.Part<tk2dUIToggleButton>("staminaNotificationToggleButton", preferences.gameObject);
 		notice.uiItem = Kit.With<tk2dUIItem>(notice);
 		notice.uiItem.enabled = false;
 		preferences.staminaNotificationToggleButton = notice;
@@ -102,7 +102,7 @@ public static partial class Scenes
 		var ending = Kit.With<AudioSource>(result.endingParameterPrefab);
 		ending.clip = EngineHost.NewClip("ending", 60);
 		ending.playOnAwake = false;
-		MainLabel(result.levelUpAlertViewController, "Label.LevelUp");
+		Label(result.levelUpAlertViewController.gameObject, "Label.LevelUp");
 
 		Kit.Fill(main);
 		// The main view is never dismissed: it has no cancel button to show.
@@ -115,10 +115,10 @@ public static partial class Scenes
 		var lines = ui.linesAlertViewController;
 		Kit.With<tk2dUIItem>(lines.characterLines);
 		lines.cancelButton.gameObject.SetActive(false);
-		MainLabel(ui.staminaShopAlertViewController, "Label.StaminaShop");
+		Label(ui.staminaShopAlertViewController.gameObject, "Label.StaminaShop");
 
 		// The tutorial masks the very sprites that carry (or sit by) the items the player taps.
-		var tutorial = MainPart<TutorialManager>("TutorialManager", null);
+		var tutorial = Kit.Part<TutorialManager>("TutorialManager", null);
 		tutorial.mainViewPlayButton = Sliced(mainBar.playButton);
 		tutorial.mainViewShopButton = Sliced(mainBar.shopButton);
 		Sliced(itemsBar.playButton);
@@ -133,26 +133,6 @@ public static partial class Scenes
 		tutorial.firstSpiritSlotUIItem = shop.setSpiritButtons[0].buttonItem;
 		tutorial.firstItemButton = Kit.With<tk2dSprite>(firstRow.toggleButton);
 		Kit.Fill(tutorial);
-	}
-
-	/// <summary>A child of parent (or a root) with a component of type T, its fields left empty.</summary>
-	static T MainPart<T>(string name, GameObject parent) where T : Component
-	{
-		var gameObject = new GameObject(name);
-		if (parent != null) gameObject.transform.parent = parent.transform;
-		return gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
-	}
-
-	/// <summary>A prefab with a component of type T, its fields left empty.</summary>
-	static T MainPrefab<T>(string name) where T : Component
-	{
-		return EngineHost.NewPrefab(name).AddComponent<T>();
-	}
-
-	/// <summary>The fixed text of an alert, from the language file.</summary>
-	static void MainLabel(Component alert, string key)
-	{
-		Label(MainPart<tk2dTextMesh>("label", alert.gameObject), key);
 	}
 
 	/// <summary>The centered sliced sprite on a button's object.</summary>

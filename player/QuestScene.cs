@@ -15,7 +15,7 @@ public static partial class Scenes
 	{
 		Kit.NewScene();
 		// The manager is made first so that it wakes before the buttons that ask for it.
-		var game = QuestPart<GameManager>("GameManager", null);
+		var game = Kit.Part<GameManager>("GameManager", null);
 		MainCamera();
 		QuestAudio();
 		var gui = QuestGUI();
@@ -36,28 +36,11 @@ public static partial class Scenes
 		}
 
 		var pause = game.guiPauseViewController;
-		QuestLabel(pause.gameObject, "Label.Pause");
-		QuestLabel(pause.resumeButton.gameObject, "Label.Resume");
-		QuestLabel(pause.quitButton.gameObject, "Label.Quit");
+		Label(pause.gameObject, "Label.Pause");
+		Label(pause.resumeButton.gameObject, "Label.Resume");
+		Label(pause.quitButton.gameObject, "Label.Quit");
 		pause.gameObject.SetActive(false);
-		QuestLabel(game.gameOverViewController.backgroundSprite.gameObject, "Label.GameOver");
-	}
-
-	/// <summary>A child of parent (or a root) with a component of type T, its fields left empty.</summary>
-	static T QuestPart<T>(string name, GameObject parent) where T : Component
-	{
-		var gameObject = new GameObject(name);
-		if (parent != null) gameObject.transform.parent = parent.transform;
-		return gameObject.AddComponent<T>();
-	}
-
-	/// <summary>A label under parent whose text comes from the language file.</summary>
-	static void QuestLabel(GameObject parent, string key)
-	{
-		var label = QuestPart<LocalizeTextMesh>("label", parent);
-		label.key = key;
-		label.scaleLanguages = new string[0];
-		label.gameObject.AddComponent<tk2dTextMesh>().text = Utils.Translate(key);
+		Label(game.gameOverViewController.backgroundSprite.gameObject, "Label.GameOver");
 	}
 
 	/// <summary>The effects the quest scripts play (each spirit plays its id) and the battle tracks.</summary>
@@ -82,9 +65,9 @@ public static partial class Scenes
 	/// <summary>The top GUI; item and spirit buttons take the touch on their own object, beside their collider and border.</summary>
 	static QuestGUIGameViewController QuestGUI()
 	{
-		var gui = QuestPart<QuestGUIGameViewController>("guiGameViewController", null);
+		var gui = Kit.Part<QuestGUIGameViewController>("guiGameViewController", null);
 		for (int i = 0; i < gui.itemButtons.Length; i++) {
-			var button = QuestPart<ItemButton>("itemButtons[" + i + "]", gui.gameObject);
+			var button = Kit.Part<ItemButton>("itemButtons[" + i + "]", gui.gameObject);
 			button.uiItem = Kit.With<tk2dUIItem>(button);
 			button.borderSprite = Kit.With<tk2dSlicedSprite>(button);
 			button.borderSprite.dimensions = new Vector2(80, 80);
@@ -93,7 +76,7 @@ public static partial class Scenes
 			gui.itemButtons[i] = button;
 		}
 		for (int i = 0; i < gui.spiritButtons.Length; i++) {
-			var button = QuestPart<SpiritButton>("spiritButtons[" + i + "]", gui.gameObject);
+			var button = Kit.Part<SpiritButton>("spiritButtons[" + i + "]", gui.gameObject);
 			button.uiItem = Kit.With<tk2dUIItem>(button);
 			button.borderSprite = Kit.With<tk2dSlicedSprite>(button);
 			button.borderSprite.dimensions = new Vector2(100, 100);
@@ -116,7 +99,7 @@ public static partial class Scenes
 		var bottom = Kit.Make<QuestGUIBottomViewController>("guiBottomViewController");
 		bottom.pannels.transform.parent = bottom.pannelsAnchor.transform;
 		for (int i = 0; i < 9; i++) {
-			var panel = QuestPart<NumberPanel>("panel" + i, bottom.pannels);
+			var panel = Kit.Part<NumberPanel>("panel" + i, bottom.pannels);
 			panel.transform.localPosition = new Vector3((i % 3 - 1) * 200, (1 - i / 3) * 200, 0);
 			Kit.With<tk2dSlicedSprite>(panel).dimensions = new Vector2(180, 180);
 			Kit.With<tk2dUIItem>(panel);
@@ -132,13 +115,13 @@ public static partial class Scenes
 	/// <summary>The tutorial's quest part: its masks, and the panels, bar and first buttons it highlights.</summary>
 	static TutorialManager QuestTutorial(QuestGUIGameViewController gui, QuestGUIBottomViewController bottom)
 	{
-		var tutorial = QuestPart<TutorialManager>("tutorialManager", null);
+		var tutorial = Kit.Part<TutorialManager>("tutorialManager", null);
 		var masks = tutorial.gameObject;
-		tutorial.maskTop = QuestPart<tk2dSlicedSprite>("maskTop", masks);
-		tutorial.maskRight = QuestPart<tk2dSlicedSprite>("maskRight", masks);
-		tutorial.maskBottom = QuestPart<tk2dSlicedSprite>("maskBottom", masks);
-		tutorial.maskLeft = QuestPart<tk2dSlicedSprite>("maskLeft", masks);
-		tutorial.twincleSprite = QuestPart<tk2dSlicedSprite>("twincleSprite", masks);
+		tutorial.maskTop = Kit.Part<tk2dSlicedSprite>("maskTop", masks);
+		tutorial.maskRight = Kit.Part<tk2dSlicedSprite>("maskRight", masks);
+		tutorial.maskBottom = Kit.Part<tk2dSlicedSprite>("maskBottom", masks);
+		tutorial.maskLeft = Kit.Part<tk2dSlicedSprite>("maskLeft", masks);
+		tutorial.twincleSprite = Kit.Part<tk2dSlicedSprite>("twincleSprite", masks);
 		tutorial.panels = bottom.pannels.transform;
 		tutorial.attackBar = bottom.emenyAttackBar;
 		tutorial.firstItemButtonInQuest = gui.itemButtons[0].borderSprite;

@@ -62,13 +62,18 @@ public static partial class Scenes
 	}
 
 	/// <summary>A label whose text comes from the language file, as the scenes' labels do.</summary>
-	static LocalizeTextMesh Label(tk2dTextMesh textMesh, string key)
+	static void Label(tk2dTextMesh textMesh, string key)
 	{
 		var label = textMesh.gameObject.AddComponent<LocalizeTextMesh>();
 		label.key = key;
 		label.scaleLanguages = new string[0];
 		label.scales = new float[0];
-		return label;
+	}
+
+	/// <summary>A fixed text under parent (a view, an alert or a button), from the language file.</summary>
+	static void Label(GameObject parent, string key)
+	{
+		Label(Kit.Part<tk2dTextMesh>("label", parent), key);
 	}
 
 	static void Loading()

@@ -7,7 +7,7 @@ public class TextTests : GameTest
 	[Fact]
 	public void TranslateReadsTheLanguageFile()
 	{
-		Assert.Equal("Settings", Utils.Translate("Label.Preferences"));
+		Assert.Equal("Dungeons", Utils.Translate("Button.Dungeon"));
 		Assert.Equal("You do not have enough gold.\nTap OK to get more.", Utils.Translate("Label.LackOfGold"));
 		Assert.Equal("No.Such.Key", Utils.Translate("No.Such.Key"));
 		Assert.Equal("fallback", Utils.Translate("No.Such.Key", "fallback"));
