@@ -67,20 +67,16 @@ public static partial class Scenes
 	{
 		var gui = Kit.Part<QuestGUIGameViewController>("guiGameViewController", null);
 		for (int i = 0; i < gui.itemButtons.Length; i++) {
-			var button = Kit.Part<ItemButton>("itemButtons[" + i + "]", gui.gameObject);
-			button.uiItem = Kit.With<tk2dUIItem>(button);
-			button.borderSprite = Kit.With<tk2dSlicedSprite>(button);
-			button.borderSprite.dimensions = new Vector2(80, 80);
-			Kit.With<BoxCollider>(button);
+			var button = QuestButton<ItemButton>("itemButtons[" + i + "]", gui.gameObject, 80);
+			button.uiItem = button.GetComponent<tk2dUIItem>();
+			button.borderSprite = button.GetComponent<tk2dSlicedSprite>();
 			Kit.Fill(button);
 			gui.itemButtons[i] = button;
 		}
 		for (int i = 0; i < gui.spiritButtons.Length; i++) {
-			var button = Kit.Part<SpiritButton>("spiritButtons[" + i + "]", gui.gameObject);
-			button.uiItem = Kit.With<tk2dUIItem>(button);
-			button.borderSprite = Kit.With<tk2dSlicedSprite>(button);
-			button.borderSprite.dimensions = new Vector2(100, 100);
-			Kit.With<BoxCollider>(button);
+			var button = QuestButton<SpiritButton>("spiritButtons[" + i + "]", gui.gameObject, 100);
+			button.uiItem = button.GetComponent<tk2dUIItem>();
+			button.borderSprite = button.GetComponent<tk2dSlicedSprite>();
 			Kit.Fill(button);
 			gui.spiritButtons[i] = button;
 		}
@@ -91,6 +87,16 @@ public static partial class Scenes
 		status.hpTextMesh.text = Utils.Translate("Label.HP");
 		gui.bossTextMesh.text = "BOSS";
 		return gui;
+	}
+
+	/// <summary>A quest button: its touch item, border sprite and collider on its own object.</summary>
+	static T QuestButton<T>(string name, GameObject parent, float size) where T : Component
+	{
+		var button = Kit.Part<T>(name, parent);
+		Kit.With<tk2dUIItem>(button);
+		Kit.With<tk2dSlicedSprite>(button).dimensions = new Vector2(size, size);
+		Kit.With<BoxCollider>(button);
+		return button;
 	}
 
 	/// <summary>The bottom GUI: nine numbered panels in a grid under the turning anchor, the attack bar, tips and lines.</summary>
