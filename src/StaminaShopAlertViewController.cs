@@ -27,7 +27,7 @@ public class StaminaShopAlertViewController : BaseAlertViewController {
 		}
 	}
 
-	private void onDestroy() {
+	private void OnDestroy() {
 		purchaseButton.OnClick -= OnPurchaseButtonClick;
 		freeAppsButton.OnClick -= OnFreeAppsButtonClick;
 	}
