@@ -38,7 +38,7 @@ public class GamePlayer
 				output.WriteLine("wait takes seconds");
 				break;
 			}
-			for (int i = (int)Math.Round(seconds / Frame); i > 0; i--) EngineHost.Step(Frame);
+			EngineHost.Run(seconds, Frame);
 			break;
 		case "pause": EngineHost.SendApplicationPause(true); break;
 		case "resume": EngineHost.SendApplicationPause(false); break;

@@ -124,6 +124,6 @@ public abstract class GameTest : IDisposable
 
 	protected static void Step(float seconds)
 	{
-		for (int i = (int)Math.Round(seconds / GamePlayer.Frame); i > 0; i--) EngineHost.Step(GamePlayer.Frame);
+		EngineHost.Run(seconds, GamePlayer.Frame);
 	}
 }
