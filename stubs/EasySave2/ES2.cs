@@ -64,20 +64,12 @@ public static class ES2
 		return Load<Dictionary<TKey, TValue>>(identifier, settings);
 	}
 
-	/// <summary>Removes the tag when one is given, otherwise the whole file.</summary>
+	/// <summary>Removes the whole file, every tag with it.</summary>
 	public static void Delete(string identifier, ES2Settings settings)
 	{
 		string file, tag;
 		Parse(identifier, out file, out tag);
-		if (!PlayerPrefs.HasKey(file)) return;
-		if (tag == null) {
-			PlayerPrefs.DeleteKey(file);
-			PlayerPrefs.Save();
-			return;
-		}
-		var obj = ReadFile(file, settings);
-		obj.Remove(tag);
-		WriteFile(file, obj, settings);
+		PlayerPrefs.DeleteKey(file);
 	}
 
 	private static void Parse(string identifier, out string file, out string tag)
@@ -99,7 +91,6 @@ public static class ES2
 		string text = obj.ToJsonString();
 		if (settings.encrypt) text = Encrypt(text, settings.encryptionPassword);
 		PlayerPrefs.SetString(file, text);
-		PlayerPrefs.Save();
 	}
 
 	/// <summary>AES key derived from the password with PBKDF2 (SHA-256), cached per password.</summary>

@@ -135,6 +135,5 @@ public static class Unibiller
 	private static void SetCount(string id, int count)
 	{
 		PlayerPrefs.SetInt(CountKey(id), count);
-		PlayerPrefs.Save();
 	}
 }

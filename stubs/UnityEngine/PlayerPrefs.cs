@@ -1,6 +1,6 @@
 // Stand-in for the engine's PlayerPrefs: string and int values by key, kept as JSON in prefs.json
 // under a folder (GAME_SAVE_DIR, else ~/.local/share/game-save; EngineHost.SetSaveFolder points it
-// elsewhere). Loaded at first access, written at each Set, Delete and Save.
+// elsewhere). Loaded at first access, written at each Set and Delete.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,7 +44,7 @@ public static class PlayerPrefs {
 		}
 	}
 
-	public static void Save() {
+	private static void Save() {
 		var data = Data;
 		Directory.CreateDirectory(Folder);
 		var tmp = FilePath + ".tmp";
