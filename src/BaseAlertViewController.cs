@@ -95,7 +95,7 @@ public abstract class BaseAlertViewController : MonoBehaviour {
 			"onupdatetarget", gameObject,
 			"onupdate", "OnUpdateBackgroundAlpha"),
 			delegate(Hashtable options) {
-				iTween.ValueTo(backgroundView, options);
+				iTween.ValueTo(gameObject, options);
 			}
 		));
 		if (toVisible) {

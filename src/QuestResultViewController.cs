@@ -196,9 +196,6 @@ public class QuestResultViewController : BaseViewController {
 	}
 
 	private IEnumerator MoveToEnding(){
-		// Called while the dismissed alert is still closing: a frame later it has switched the
-		// shared background off, so the lines below can show over it again.
-		yield return null;
 		yield return StartCoroutine(MainUIManager.Instance().ShowLinesAlertView(
 			Utils.Translate("King"),
 			Utils.Translate("Lines.EndingKing")));

@@ -351,6 +351,30 @@ public class QuestTests : GameTest
 	}
 
 	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void AFirstQuestThatLevelsUpGoesOnThroughTheTutorialWhicheverAlertClosesFirst(bool levelUpFirst)
+	{
+		Player();
+		Play("wait 3\ntap background\nwait 8\ntap characterLines\nwait 2\ntap playButton\nwait 2\ntap dungeonRowPrefab(Clone)[0]\nwait 2\ntap selectItemsViewController/bottomButtonsController/playButton\nwait 3");
+		PlayQuest();
+		WaitFor(() => Kit.Live<LevelUpAlertViewController>().Any(), 10);
+		Assert.True(GameData.Instance.level.level > 1);
+		long gold = GameData.Instance.gold;
+		if (levelUpFirst) Play("tap levelUpAlertViewController/cancelButton\nwait 2");
+		for (int i = 0; i < 3; i++) {
+			ReadLines();
+			Play("wait 2");
+		}
+		var shown = Play((levelUpFirst ? "" : "tap levelUpAlertViewController/cancelButton\nwait 2\n") + "tap questResultViewController/cancelButton\nwait 2\ntap shopButton\nwait 6\ntap characterLines\nwait 8\nshow");
+		Assert.Contains("characterLines/textMesh: You got 120 gold!", shown);
+		Assert.Equal(gold + 120, GameData.Instance.gold);
+		shown = Play("tap characterLines\nwait 2\ntap weaponRow/upgradeButton\nwait 1\ntap shieldRow/upgradeButton\nwait 8\ntap characterLines\nwait 8\nshow");
+		Assert.Contains("characterLines/textMesh: You got 5 gems!", shown);
+		Assert.Equal(new[] { "Wooden Sword", "Pod Lid" }, new[] { GameData.Instance.weapon.name, GameData.Instance.shield.name });
+	}
+
+	[Theory]
 	[InlineData(1, new[] { "Tutorial.AboutPanels", "Tutorial.AboutAttackBar" }, new[] { 584f, 24 })]
 	[InlineData(5, new[] { "Tutorial.AboutItem", "Tutorial.AboutSpirit", "Tutorial.GoodLuck" }, new[] { 84f, 104, 0 })]
 	public void TheTutorialTellsAboutTheQuestOverAHighlightAtStepsOneAndFiveAndEndsAfterStepFive(int step, string[] keys, float[] highlightHeights)
