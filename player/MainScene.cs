@@ -95,6 +95,8 @@ public static partial class Scenes
 		notice.uiItem.enabled = false;
 		preferences.staminaNotificationToggleButton = notice;
 		Kit.Fill(preferences);
+		// The ad icons' markers: a row of four along the foot of the page.
+		for (int i = 0; i < preferences.iconSprites.Length; i++) preferences.iconSprites[i].transform.localPosition = new Vector3(110 + 140 * i, 130, 0);
 		main.preferenceViewController = preferences;
 		ui.preferenceViewController = preferences;
 

@@ -74,8 +74,9 @@ public class MainTests : GameTest
 		Shows(Play("show"), "timerTextMesh: 11:51");
 		Shows(Play("wait 60\nshow"), "timerTextMesh: 10:51");
 		Play("pause");
-		Assert.Contains("Local Notification:Your stamina is full! Time for a quest., , 651", log.ToString());
+		Assert.Equal(new[] { "Your stamina is full! Time for a quest., , 651" }, AndroidDevice.Notifications);
 		Play("resume");
+		Assert.Empty(AndroidDevice.Notifications);
 		Assert.Contains("offline seconds: 0", log.ToString());
 		EngineHost.Run(660, 0.25f);
 		Shows(Play("show"), "timerTextMesh: 12:00");
@@ -89,7 +90,9 @@ public class MainTests : GameTest
 		DataManager.Instance().Save(2 * 720, "staminaTime");
 		ToMainScreen();
 		var shown = Play("tap addStaminaButton\nwait 2\nshow");
-		Shows(shown, "staminaShopAlertViewController/label: Refill all your stamina for 1 gem?", "tap staminaShopAlertViewController/freeAppsButton");
+		Shows(shown, "staminaShopAlertViewController/label: Refill all your stamina for 1 gem?");
+		Play("tap staminaShopAlertViewController/freeAppsButton");
+		Assert.Contains("GameFeat:start(", log.ToString());
 		Shows(Play("tap staminaShopAlertViewController/purchaseButton\nwait 2\nshow"), "messageAlertViewController/titleTextMesh: Shop", LackOfGem);
 		Shows(Play("tap messageAlertViewController/okButton\nwait 2\nshow"), "treasureRowPrefab(Clone)[0]/amountTextMesh: Free");
 		Assert.Equal(2, GameData.Instance.staminaCount);
@@ -323,7 +326,9 @@ public class MainTests : GameTest
 		Shows(shown, "preferenceViewController/aboutTextMesh: " + MyApplication.AppName + " - ver.1.0");
 		foreach (var button in new[] { "debug", "monsterList", "chat", "staminaNotification", "removeAd", "restoreRemoveAd", "share", "freeApps", "cancel" })
 			Shows(shown, "tap preferenceViewController/" + button + "Button");
-		Assert.Equal(4, log.ToString().Split("\nrect: ").Length - 1);
+		var places = log.ToString().Split('\n').Where(line => line.StartsWith("GameFeat:addIconView(")).ToList();
+		Assert.Equal(4, places.Distinct().Count());
+		Assert.All(places, place => Assert.DoesNotMatch("[(,]0[,)]", place));
 
 		Play("pause\nresume");
 		Assert.Contains("Local Notification:", log.ToString());
@@ -334,8 +339,9 @@ public class MainTests : GameTest
 		Assert.DoesNotContain("Local Notification:", log.ToString().Substring(before));
 
 		Play("tap removeAdButton\nwait 1\ntap restoreRemoveAdButton\nwait 1\ntap chatButton\nwait 1\ntap freeAppsButton\nwait 1\ntap debugButton\nwait 1");
-		foreach (var line in new[] { "OnPurchaseFailed:" + MyApplication.BundleIdentifier + ".adfree", "OnTransactionsRestored:True", "PresentLobiChatRoom", "OnDebugButtonClick" })
+		foreach (var line in new[] { "OnPurchaseFailed:" + MyApplication.BundleIdentifier + ".adfree", "OnTransactionsRestored:True", "PresentLobiChatRoom", "GameFeat:start(", "OnDebugButtonClick" })
 			Assert.Contains(line, log.ToString());
+		Assert.Equal("presentLobiChatRoom(2vin)", AndroidDevice.ChatCalls.Last());
 		Shows(Play("tap shareButton\nwait 2\nshow"), "messageAlertViewController/titleTextMesh: Error", "messageTextMesh: No sharing service was found.");
 
 		Unibiller.CompletePurchaseForTest(MyApplication.BundleIdentifier + ".adfree");
@@ -343,6 +349,8 @@ public class MainTests : GameTest
 			Shows(Play("tap messageAlertViewController/okButton\nwait 2\ntap " + button + "\nwait 2\nshow"),
 				"messageAlertViewController/titleTextMesh: Confirmation", "messageTextMesh: You have already removed the ads.");
 		}
+		Play("tap messageAlertViewController/okButton\nwait 2\ntap preferenceViewController/cancelButton\nwait 2");
+		Assert.EndsWith("GameFeat:iconStopAd()\nGameFeat:removeIconAd()\n", log.ToString().Replace("\r", ""));
 		Assert.False(Restart().useStaminaNotification);
 	}
 

@@ -19,7 +19,7 @@ public class TitleTests : GameTest
 		Assert.Equal("Tap to Start", subtitle.text);
 
 		var shown = Play("tap background\nwait 3");
-		Assert.Contains("ToggleAdBanner:True", log.ToString());
+		Assert.True(AndroidDevice.BannerShown);
 		Assert.Equal("scene 99_Loading\nscene 02_Main\n", shown.Replace("\r", ""));
 	}
 
@@ -54,6 +54,6 @@ public class TitleTests : GameTest
 		Play("wait 1");
 		Unibiller.CompletePurchaseForTest(MyApplication.BundleIdentifier + ".adfree");
 		Play("wait 2\ntap background");
-		Assert.DoesNotContain("ToggleAdBanner:True", log.ToString());
+		Assert.False(AndroidDevice.BannerShown);
 	}
 }

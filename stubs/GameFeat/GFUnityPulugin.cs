@@ -1,5 +1,5 @@
 // Stand-in for the GameFeat ad plug-in (its class name keeps the plug-in's spelling): shows
-// nothing, records each call as "name(arguments)" in Calls.
+// nothing, records each call as "name(arguments)" in Calls and writes it to the game's log.
 using System.Collections.Generic;
 
 public static class GFUnityPulugin
@@ -9,6 +9,7 @@ public static class GFUnityPulugin
 	private static void Record(string name, params object[] args)
 	{
 		Calls.Add(name + "(" + string.Join(",", args) + ")");
+		Debug.Log("GameFeat:" + Calls[Calls.Count - 1]);
 	}
 
 	public static void activate(string mediaId) { Record("activate", mediaId); }

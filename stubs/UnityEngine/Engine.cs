@@ -503,6 +503,7 @@ internal static class Engine {
 		Application.level = 0;
 		Application.levelName = "";
 		Random.seed = 0;
+		AndroidDevice.Reset();
 	}
 }
 

@@ -57,7 +57,8 @@ public static class EngineHost {
 	public static void SetSaveFolder(string folder) { PlayerPrefs.SetFolder(folder); }
 
 	// For tests: destroys every object (kept ones too, OnDestroy sent to awoken ones), clears scenes,
-	// resources and coroutines, time back to 0, timeScale 1, editor flag off, Random seeded with 0.
+	// resources and coroutines, time back to 0, timeScale 1, editor flag off, Random seeded with 0,
+	// the device stand-in's notifications, banner and chat calls cleared.
 	public static void Reset() { Engine.Reset(); }
 }
 
