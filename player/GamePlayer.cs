@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public class GamePlayer
@@ -57,9 +58,27 @@ public class GamePlayer
 		foreach (var item in Touchable()) output.WriteLine("tap " + Kit.PathOf(item.gameObject));
 	}
 
+	static readonly FieldInfo clickHandlers = typeof(tk2dUIItem).GetField("OnClickUIItem", BindingFlags.Instance | BindingFlags.NonPublic);
+
+	/// <summary>
+	/// The items a touch reaches: only the front layer, as the scenes' colliders let it. The shown
+	/// alerts over everything; in the quest, the pause or game-over view; else the one item the
+	/// tutorial highlights and waits for (its mask's click handler is on it); else every item.
+	/// </summary>
 	static IEnumerable<tk2dUIItem> Touchable()
 	{
-		return Kit.Live<tk2dUIItem>().Where(item => item.CanTouch);
+		var items = Kit.Live<tk2dUIItem>().Where(item => item.CanTouch).ToList();
+		var layers = Kit.Live<BaseAlertViewController>().Cast<Component>().ToList();
+		if (layers.Count == 0) {
+			layers.AddRange(Kit.Live<QuestGUIPauseViewController>());
+			layers.AddRange(Kit.Live<QuestGameOverViewController>().Where(view => view.backgroundSprite.gameObject.activeSelf));
+		}
+		if (layers.Count > 0) return items.Intersect(layers.SelectMany(layer => layer.GetComponentsInChildren<tk2dUIItem>()));
+		var highlighted = items.Where(item => {
+			var handlers = (Delegate)clickHandlers.GetValue(item);
+			return handlers != null && handlers.GetInvocationList().Any(handler => handler.Target is TutorialManager);
+		}).ToList();
+		return highlighted.Count > 0 ? highlighted : items;
 	}
 
 	void Tap(string name)

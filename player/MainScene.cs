@@ -116,6 +116,7 @@ public static partial class Scenes
 		// Lines close by a tap on the lines themselves, never by a cancel button.
 		var lines = ui.linesAlertViewController;
 		Kit.With<tk2dUIItem>(lines.characterLines);
+		lines.characterLines.arrowTextMesh.text = "v";
 		lines.cancelButton.gameObject.SetActive(false);
 		Label(ui.staminaShopAlertViewController.gameObject, "Label.StaminaShop");
 

@@ -373,6 +373,27 @@ public class MainTests : GameTest
 	}
 
 	[Fact]
+	public void ATouchReachesOnlyTheFrontLayer()
+	{
+		// The king's lines are an alert: the main buttons behind them take no tap.
+		ToMainScreen(tutorial: true);
+		Assert.StartsWith("nothing to tap", Play("wait 4\ntap playButton"));
+		// Then the tutorial waits for the play button it highlights, the only item a tap reaches.
+		var taps = Play("tap characterLines\nwait 2\nshow").Split('\n').Where(line => line.StartsWith("tap "));
+		Assert.Equal(new[] { "tap mainViewController/bottomButtonsController/playButton" }, taps);
+		Assert.StartsWith("nothing to tap", Play("tap shopButton"));
+
+		// Paused in the quest, the panels behind the pause view take no tap.
+		Assert.Contains("scene 03_Quest", Play("tap playButton\nwait 2\ntap dungeonRowPrefab(Clone)[0]\nwait 2\n" + Go + "wait 10\ntap pauseButton"));
+		var game = GameManager.Instance();
+		int hp = game.gameViewController.currentMonster.hp, point = game.point;
+		var panels = Kit.Live<NumberPanel>().Where(panel => panel.IsDisplayed()).OrderBy(panel => panel.Number()).ToList();
+		Assert.Equal(9, panels.Count);
+		Assert.All(panels, panel => Assert.StartsWith("nothing to tap", Play("tap " + panel.name)));
+		Assert.Equal(new[] { hp, point }, new[] { game.gameViewController.currentMonster.hp, game.point });
+	}
+
+	[Fact]
 	public void TutorialLeadsThroughTheFirstQuestThenShopSpiritsAndItemsGivingEachRewardOnce()
 	{
 		var shown = ToMainScreen(tutorial: true) + Play("wait 4\nshow");

@@ -42,8 +42,8 @@ public class QuestTests : GameTest
 			shown.Append(Play("show"));
 			if (everyStep != null) everyStep(Game);
 			if (Game.guiBottomViewController.characterLines.arrowTextMesh.gameObject.activeInHierarchy) Play("tap characterLines");
-			// A moment's look first: a magic monster turns the panels as they come.
-			else if (PanelsShown()) shown.Append(Play("wait 0.5") + TapPanels());
+			// A moment's look first: a magic monster turns the panels as they come. Nothing takes a tap at game over.
+			else if (PanelsShown() && !Game.gameOverViewController.backgroundSprite.gameObject.activeSelf) shown.Append(Play("wait 0.5") + TapPanels());
 			else Play("wait 0.1");
 		}
 		return shown.ToString();

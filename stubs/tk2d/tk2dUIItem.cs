@@ -1,5 +1,5 @@
 // Stand-in for the 2D toolkit's touchable UI item and toggle button. The player touches an item
-// with Touch(); there is no raycast, so nothing in front can block it.
+// with Touch(); there is no raycast: the player itself keeps a touch to the front layer.
 using System;
 using UnityEngine;
 
