@@ -291,7 +291,7 @@ public class QuestGUIBottomViewController : MonoBehaviour
 		// random is 1..3, a quarter, half or three-quarter turn.
 		int random = UnityEngine.Random.Range(1, 4);
 		this.pannelsAnchor.transform.localRotation = Quaternion.identity;
-		// A small 1-degree nudge, backwards for the three-quarter turn, before the main turn.
+		// One whole turn back to upright, backwards for the three-quarter turn, before the main turn.
 		yield return base.StartCoroutine(iTweenCoroutinizer.Run(iTween.Hash(new object[]
 		{
 			"z", (random != 3) ? 1 : -1,

@@ -146,6 +146,11 @@ public class EffectTests : GameTest
 		const string id = "????????????ID";
 		Assert.Equal(new[] { "activate(" + id + ")", "initGFIconController()", "addIconView(30,30,57,57)", "addIconView(100,30,57,57)",
 			"addIconView(170,30,57,57)", "iconLoadAd(" + id + ")", "initGFPopupView()", "setPopupAdSchedule(1)", "popupLoadAd(" + id + ")" }, GFUnityPulugin.Calls);
+		EngineHost.PressButton("GAME FEAT");
+		Step(GamePlayer.Frame);
+		EngineHost.PressButton("remove icon");
+		Step(0.1f);
+		Assert.Equal(new[] { "start(" + id + ")", "removeIconAd()" }, GFUnityPulugin.Calls.Skip(9));
 		observer.gameObject.SetActive(false);
 		Assert.Equal("iconStopAd()", GFUnityPulugin.Calls.Last());
 	}

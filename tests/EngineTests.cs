@@ -164,6 +164,19 @@ public class EngineTests : GameTest
 		Assert.False(panel.gameObject.activeSelf);
 		Assert.False(panel.IsDisplayed());
 		Assert.Equal(-1, panel.Number());
+
+		// Each show and hide spins twice and ends upright; so does the show after a hide during a hide.
+		System.Action upright = () => Assert.InRange((panel.transform.localEulerAngles.z + 180) % 360, 179.9f, 180.1f);
+		for (int i = 0; i < 4; i++) {
+			host.StartCoroutine(panel.Display(i));
+			Step(0.6f);
+			upright();
+			host.StartCoroutine(panel.Hide());
+			Step(GamePlayer.Frame);
+			if (i == 2) host.StartCoroutine(panel.Hide());
+			Step(0.5f);
+			if (i != 2) upright();
+		}
 	}
 
 	static int Seconds(string timer)

@@ -428,6 +428,10 @@ internal static class Engine {
 			foreach (var c in LiveComponents()) if (CanRun(c) && c.started) Send(c, "Update");
 			ResumeCoroutines();
 			foreach (var c in LiveComponents()) if (CanRun(c) && c.started) Send(c, "LateUpdate");
+			GUI.press = GUI.asked;
+			GUI.asked = null;
+			foreach (var c in LiveComponents()) if (CanRun(c) && c.started) Send(c, "OnGUI");
+			GUI.press = null;
 			FlushDestroys();
 			TickLoads();
 			if (pendingScene != null) SwitchScene(pendingScene);
@@ -503,6 +507,7 @@ internal static class Engine {
 		Application.level = 0;
 		Application.levelName = "";
 		Random.seed = 0;
+		GUI.asked = GUI.press = null;
 	}
 }
 

@@ -20,14 +20,17 @@ public static class EngineHost {
 	public static void LoadScene(string name) { Engine.SwitchScene(name); }
 
 	// One frame: time advances by seconds * timeScale; Start (before the first Update), Update,
-	// coroutines, LateUpdate; then end-of-frame destruction, background loads and a pending scene
-	// switch. A switch requested outside a step (a tap) happens at the end of the next one.
+	// coroutines, LateUpdate, OnGUI; then end-of-frame destruction, background loads and a pending
+	// scene switch. A switch requested outside a step (a tap) happens at the end of the next one.
 	public static void Step(float seconds) { Engine.Step(seconds); }
 
 	// Steps frames of the given length until that much time has passed.
 	public static void Run(float seconds, float frame = 1f / 30) {
 		for (double t = 0; t < seconds - 1e-6; t += frame) Engine.Step(frame);
 	}
+
+	// GUI.Button with that text answers true once, in the next frame's OnGUI.
+	public static void PressButton(string text) { GUI.asked = text; }
 
 	public static void SendApplicationPause(bool paused) { Engine.Broadcast("OnApplicationPause", paused); }
 	public static void SendApplicationQuit() { Engine.Broadcast("OnApplicationQuit"); }
@@ -57,7 +60,8 @@ public static class EngineHost {
 	public static void SetSaveFolder(string folder) { PlayerPrefs.SetFolder(folder); }
 
 	// For tests: destroys every object (kept ones too, OnDestroy sent to awoken ones), clears scenes,
-	// resources and coroutines, time back to 0, timeScale 1, editor flag off, Random seeded with 0.
+	// resources and coroutines, time back to 0, timeScale 1, editor flag off, Random seeded with 0,
+	// no button press asked.
 	public static void Reset() { Engine.Reset(); }
 }
 

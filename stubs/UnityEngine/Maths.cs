@@ -1,5 +1,6 @@
 // Stand-in for the engine's maths types: Vector2, Vector3, Quaternion (Euler angles applied z, then
-// x, then y, as in the engine), Color, Rect, Bounds, Mathf and Random (seeded, so runs repeat).
+// x, then y, as in the engine), Color, Rect, Bounds, Mathf and Random (seeded from the clock at each
+// start, as in the engine; EngineHost.Reset seeds it with 0 for tests).
 using System.Globalization;
 
 namespace UnityEngine {
@@ -205,10 +206,10 @@ public static class Mathf {
 	public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 }
 
-// Seeded with 0 (and again by EngineHost.Reset), so a run repeats.
+// Seeded from the clock at each start; EngineHost.Reset seeds it with 0, so a test repeats.
 public static class Random {
-	static System.Random rng = new System.Random(0);
-	static int _seed;
+	static int _seed = System.Environment.TickCount;
+	static System.Random rng = new System.Random(_seed);
 
 	public static int seed { get { return _seed; } set { _seed = value; rng = new System.Random(value); } }
 	public static float value { get { return (float)rng.NextDouble(); } }

@@ -2,7 +2,8 @@
 // Material, Collider and BoxCollider (no physics: trigger messages are never sent), AudioSource and
 // AudioClip (playOnAwake; time runs with real frame time while playing, stopping at the end of the clip unless
 // looping), ParticleSystem (plays for startDelay + duration on scaled time, unless looping), and
-// do-nothing Gizmos and GUI (no immediate-mode GUI here: buttons are never pressed).
+// do-nothing Gizmos, and GUI.Button (true once, in the frame after EngineHost.PressButton asked for
+// a press of its text).
 namespace UnityEngine {
 
 public class Camera : Behaviour {
@@ -130,7 +131,12 @@ public static class Gizmos {
 }
 
 public static class GUI {
-	public static bool Button(Rect position, string text) { return false; }
+	internal static string asked, press;
+	public static bool Button(Rect position, string text) {
+		if (press == null || text != press) return false;
+		press = null;
+		return true;
+	}
 }
 
 }

@@ -35,7 +35,7 @@ public class iTween : MonoBehaviour
 	public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Scale, "scale", false, false); }
 	public static void ScaleFrom(GameObject target, Hashtable args) { Launch(target, args, Kind.Scale, "scale", false, true); }
 	public static void RotateTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Rotate, "rotation", false, false); }
-	/// <summary>Turns by "amount" (or x, y, z) in degrees, around the local axes.</summary>
+	/// <summary>Turns by "amount" (or x, y, z) in whole turns (times 360 degrees), around the local axes.</summary>
 	public static void RotateBy(GameObject target, Hashtable args) { Launch(target, args, Kind.Rotate, "amount", true, false); }
 	/// <summary>Tweens a float from "from" to "to", passing each value to onupdate.</summary>
 	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Value, null, false, false); }
@@ -127,11 +127,14 @@ public class iTween : MonoBehaviour
 	private void Begin() {
 		started = true;
 		start = kind == Kind.Value ? Vector3.zero : Get();
+		Vector3 basis = start;
 		if (kind != Kind.Value) {
 			foreach (iTween other in GetComponents<iTween>()) {
 				if (other == this || other.kind != kind || !other.started || other.done) continue;
 				// A shake cut short leaves an offset: the new one returns to the old one's start.
 				if (kind == Kind.Shake) start = other.start;
+				// A turn cut short: the new one turns on from where the old one would have ended.
+				else if (relative && other.relative) basis = other.end;
 				other.Kill();
 			}
 		}
@@ -142,7 +145,7 @@ public class iTween : MonoBehaviour
 			span = Math.Abs(to - from);
 		} else {
 			if (!endSet) {
-				end = relative ? start + Read(Vector3.zero) : Read(start);
+				end = relative ? basis + Read(Vector3.zero) * (kind == Kind.Rotate ? 360f : 1f) : Read(start);
 				if (kind == Kind.Rotate && !relative) {
 					end = new Vector3(start.x + DeltaAngle(start.x, end.x), start.y + DeltaAngle(start.y, end.y), start.z + DeltaAngle(start.z, end.z));
 				}
