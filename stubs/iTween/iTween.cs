@@ -35,7 +35,7 @@ public class iTween : MonoBehaviour
 	public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Scale, "scale", false, false); }
 	public static void ScaleFrom(GameObject target, Hashtable args) { Launch(target, args, Kind.Scale, "scale", false, true); }
 	public static void RotateTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Rotate, "rotation", false, false); }
-	/// <summary>Turns by "amount" (or x, y, z) in degrees, around the local axes.</summary>
+	/// <summary>Turns by "amount" (or x, y, z) in whole turns (times 360 degrees), around the local axes.</summary>
 	public static void RotateBy(GameObject target, Hashtable args) { Launch(target, args, Kind.Rotate, "amount", true, false); }
 	/// <summary>Tweens a float from "from" to "to", passing each value to onupdate.</summary>
 	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Value, null, false, false); }
@@ -110,6 +110,7 @@ public class iTween : MonoBehaviour
 			if (elapsed < delay) return;
 			elapsed -= delay;
 			Begin();
+			if (done) return;
 		}
 		float p = time > 0f ? Math.Min(elapsed / time, 1f) : 1f;
 		Apply(p, curve(backwards ? 1f - p : p));
@@ -123,13 +124,18 @@ public class iTween : MonoBehaviour
 		if (loopType == LoopType.pingPong) backwards = !backwards;
 	}
 
-	/// <summary>Takes the start values; a newer tween of the same kind on the object stops an older one.</summary>
+	/// <summary>Takes the start values; a newer tween of the same kind on the object stops an older one, unless it is just like it.</summary>
 	private void Begin() {
 		started = true;
 		start = kind == Kind.Value ? Vector3.zero : Get();
 		if (kind != Kind.Value) {
 			foreach (iTween other in GetComponents<iTween>()) {
 				if (other == this || other.kind != kind || !other.started || other.done) continue;
+				// A newer tween just like a running one is dropped, and the running one goes on.
+				if (other.relative == relative && Same(other.args, args)) {
+					Kill();
+					return;
+				}
 				// A shake cut short leaves an offset: the new one returns to the old one's start.
 				if (kind == Kind.Shake) start = other.start;
 				other.Kill();
@@ -142,7 +148,7 @@ public class iTween : MonoBehaviour
 			span = Math.Abs(to - from);
 		} else {
 			if (!endSet) {
-				end = relative ? start + Read(Vector3.zero) : Read(start);
+				end = relative ? start + Read(Vector3.zero) * (kind == Kind.Rotate ? 360f : 1f) : Read(start);
 				if (kind == Kind.Rotate && !relative) {
 					end = new Vector3(start.x + DeltaAngle(start.x, end.x), start.y + DeltaAngle(start.y, end.y), start.z + DeltaAngle(start.z, end.z));
 				}
@@ -191,6 +197,14 @@ public class iTween : MonoBehaviour
 			if (d.Method.GetParameters().Length == 0) d.DynamicInvoke();
 			else d.DynamicInvoke(arg);
 		}
+	}
+
+	private static bool Same(Hashtable a, Hashtable b) {
+		if (a.Count != b.Count) return false;
+		foreach (DictionaryEntry entry in a) {
+			if (!b.Contains(entry.Key) || !Equals(b[entry.Key], entry.Value)) return false;
+		}
+		return true;
 	}
 
 	private float F(string key) {
