@@ -8,8 +8,9 @@ public static class GFUnityPulugin
 
 	private static void Record(string name, params object[] args)
 	{
-		Calls.Add(name + "(" + string.Join(",", args) + ")");
-		Debug.Log("GameFeat:" + Calls[Calls.Count - 1]);
+		string call = name + "(" + string.Join(",", args) + ")";
+		Calls.Add(call);
+		Debug.Log("GameFeat:" + call);
 	}
 
 	public static void activate(string mediaId) { Record("activate", mediaId); }

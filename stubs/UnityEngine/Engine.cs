@@ -428,8 +428,6 @@ internal static class Engine {
 			foreach (var c in LiveComponents()) if (CanRun(c) && c.started) Send(c, "Update");
 			ResumeCoroutines();
 			foreach (var c in LiveComponents()) if (CanRun(c) && c.started) Send(c, "LateUpdate");
-			GUI.press = GUI.asked;
-			GUI.asked = null;
 			foreach (var c in LiveComponents()) if (CanRun(c) && c.started) Send(c, "OnGUI");
 			GUI.press = null;
 			FlushDestroys();
@@ -508,7 +506,7 @@ internal static class Engine {
 		Application.levelName = "";
 		Random.seed = 0;
 		AndroidDevice.Reset();
-		GUI.asked = GUI.press = null;
+		GUI.press = null;
 	}
 }
 

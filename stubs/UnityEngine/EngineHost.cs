@@ -30,7 +30,7 @@ public static class EngineHost {
 	}
 
 	// GUI.Button with that text answers true once, in the next frame's OnGUI.
-	public static void PressButton(string text) { GUI.asked = text; }
+	public static void PressButton(string text) { GUI.press = text; }
 
 	public static void SendApplicationPause(bool paused) { Engine.Broadcast("OnApplicationPause", paused); }
 	public static void SendApplicationQuit() { Engine.Broadcast("OnApplicationQuit"); }

@@ -131,7 +131,8 @@ public static class Gizmos {
 }
 
 public static class GUI {
-	internal static string asked, press;
+	// The text of the button the host asked to press; the engine drops it after the next frame's OnGUI.
+	internal static string press;
 	public static bool Button(Rect position, string text) {
 		if (press == null || text != press) return false;
 		press = null;
