@@ -168,23 +168,28 @@ public class Hero : MonoBehaviour
 
 	public IEnumerator AddTemporaryAttack(int diff, float time)
 	{
-		// The same diff is taken back after the delay; clamping in the setter can keep this from
-		// restoring the exact earlier value.
+		// Only what the setter's clamp let through is taken back after the delay.
+		var before = temporaryAttack;
 		temporaryAttack += diff;
+		diff = temporaryAttack - before;
 		yield return new WaitForSeconds(time);
 		temporaryAttack -= diff;
 	}
 
 	public IEnumerator AddTemporaryDefense(int diff, float time)
 	{
+		var before = temporaryDefense;
 		temporaryDefense += diff;
+		diff = temporaryDefense - before;
 		yield return new WaitForSeconds(time);
 		temporaryDefense -= diff;
 	}
 
 	public IEnumerator AddEvadeRateTemporarily(float diff, float time)
 	{
+		var before = evadeRate;
 		evadeRate += diff;
+		diff = evadeRate - before;
 		yield return new WaitForSeconds(time);
 		evadeRate -= diff;
 	}

@@ -216,29 +216,37 @@ public class Monster {
 		return hp > 0;
 	}
 	/// <summary>
-	/// Coroutine that must be run with StartCoroutine. It applies diff at once and subtracts it
-	/// after time seconds, and both steps pass through the clamp in temporaryAttack.
+	/// Coroutine that must be run with StartCoroutine. It applies diff at once, through the clamp
+	/// in temporaryAttack, and after time seconds takes back only what the clamp let through.
 	/// </summary>
 	public IEnumerator AddTemporaryAttack(int diff, float time) {
+		var before = temporaryAttack;
 		temporaryAttack += diff;
+		diff = temporaryAttack - before;
 		yield return new WaitForSeconds(time);
 		temporaryAttack -= diff;
 	}
 
 	public IEnumerator AddTemporaryDefense(int diff, float time) {
+		var before = temporaryDefense;
 		temporaryDefense += diff;
+		diff = temporaryDefense - before;
 		yield return new WaitForSeconds(time);
 		temporaryDefense -= diff;
 	}
 
 	public IEnumerator AddConfusionRateTemporarily(float diff, float time) {
+		var before = confusionRate;
 		confusionRate += diff;
+		diff = confusionRate - before;
 		yield return new WaitForSeconds(time);
 		confusionRate -= diff;
 	}
 
 	public IEnumerator AddAttackSpeedTemporarily(float diff, float time) {
+		var before = attackSpeed;
 		attackSpeed += diff;
+		diff = attackSpeed - before;
 		yield return new WaitForSeconds(time);
 		attackSpeed -= diff;
 	}

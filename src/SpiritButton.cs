@@ -56,9 +56,8 @@ public class SpiritButton : MonoBehaviour
             overlay.progress = _gauge;
 
             bool isFilled = _gauge >= 1f;
-            // The collider follows the fill state, so this overrides whatever ToggleEnabled set
-            // before.
-            collider.enabled = isFilled;
+            // The collider follows the fill state, and an empty slot never takes a tap.
+            collider.enabled = spirit != null && isFilled;
 
             overlay.gameObject.SetActive(spirit != null && !isFilled);
 

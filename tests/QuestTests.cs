@@ -71,6 +71,7 @@ public class QuestTests : GameTest
 		var bottom = Game.guiBottomViewController;
 		float z = camera.position.z;
 		var shown = Play("wait 1\nshow");
+		Assert.DoesNotContain("spiritButtons", shown);
 		Assert.True(camera.position.z > z);
 		Assert.Equal(1f, bottom.tips.transform.localScale.y, 3);
 		Assert.Contains("tips/tipTextMesh: " + bottom.tipTextMesh.text, shown);
@@ -223,6 +224,14 @@ public class QuestTests : GameTest
 		Play("wait 4");
 		Assert.False(accessory.activeSelf);
 		Assert.Equal(attack, Game.hero.attack);
+
+		// A raise past a clamp is taken back only as far as it went.
+		float speed = monster.attackSpeed;
+		Game.StartCoroutine(Game.hero.AddTemporaryAttack(attack * 2, 1));
+		Game.StartCoroutine(monster.AddAttackSpeedTemporarily(speed * 3, 1));
+		Play("wait 1.1");
+		Assert.Equal(attack, Game.hero.attack);
+		Assert.Equal(speed, monster.attackSpeed);
 	}
 
 	[Fact]
