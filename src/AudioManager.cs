@@ -94,8 +94,8 @@ public class AudioManager : MonoBehaviour
         
         if (pauseBGM)
         {
-            // This pauses only the background music source, not a playing looping track.
-            bgmAudioSource.Pause();
+            // This pauses a playing looping track in place of the background music.
+            ToggleBGM(false);
         }
 
         // The wait lasts the clip's full length, so callers that yield on PlayClip resume only
@@ -104,7 +104,7 @@ public class AudioManager : MonoBehaviour
         
         if (pauseBGM)
         {
-            bgmAudioSource.Play();
+            ToggleBGM(true);
         }
 
         Destroy(seAudioSourceObject);

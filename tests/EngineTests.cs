@@ -269,6 +269,11 @@ public class EngineTests : GameTest
 		Assert.False(bgm.isPlaying);
 		AudioManager.PlayBGM();
 		Assert.True(battle.isPlaying);
+		host.StartCoroutine(AudioManager.PlayClip("se", true));
+		Assert.False(battle.isPlaying);
+		Step(1.2f);
+		Assert.True(battle.isPlaying);
+		Assert.False(bgm.isPlaying);
 		AudioManager.StopLoopableClip("battle");
 		Assert.False(battle.isPlaying);
 		Assert.True(bgm.isPlaying);
