@@ -767,9 +767,8 @@ public class GameData
 		long currentTicks = System.DateTime.UtcNow.Ticks;
 		long diffTicks = currentTicks - lastPauseTime;
 		System.TimeSpan timeSpan = new System.TimeSpan(diffTicks);
-		double seconds = timeSpan.TotalSeconds;
-		// Capped at a full meter; a negative gap from a clock moved backwards is clamped to zero
-		// by the staminaTime setter.
+		double seconds = System.Math.Max(timeSpan.TotalSeconds, 0);
+		// Capped at a full meter; a negative gap from a clock moved backwards counts as zero.
 		int offlineSeconds = (int)((seconds > MaxStaminaTime) ? MaxStaminaTime : seconds);
 		Debug.Log("offline seconds: " + offlineSeconds);
 		staminaTime += offlineSeconds;
