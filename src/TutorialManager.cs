@@ -188,6 +188,15 @@ public class TutorialManager : MonoBehaviour {
             // Step 5 marks the second quest, which IsSecondQuest checks.
             GameData.Instance.tutorialStep = 5;
             break;
+        case 2:
+        case 3:
+        case 4:
+            // Closed midway through the second tutorial: the rewards still owed are given, and the
+            // tutorial goes on in the second quest.
+            for (int next = step + 1; next <= 5; next++) {
+                GameData.Instance.tutorialStep = next;
+            }
+            break;
         default:
             Debug.Log("Unknown Tutorial Step:" + step);
             break;
