@@ -23,6 +23,12 @@ public class TwincleSprite : MonoBehaviour
         StartCoroutine(Twincle());
     }
 
+    void OnDisable()
+    {
+        // Ends the blink at once, so a later enable runs only the one it starts.
+        StopAllCoroutines();
+    }
+
     IEnumerator Twincle()
     {
         while (enabled) {

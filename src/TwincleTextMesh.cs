@@ -18,6 +18,12 @@ public class TwincleTextMesh : MonoBehaviour
     {
         StartCoroutine(Twincle());
     }
+
+    void OnDisable()
+    {
+        // Ends the blink at once, so a later enable runs only the one it starts.
+        StopAllCoroutines();
+    }
     
     IEnumerator Twincle()
     {

@@ -59,6 +59,7 @@ public class MonoBehaviour : Behaviour {
 
 	public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine, null); }
 	public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, null, routine); }
+	public void StopAllCoroutines() { Engine.StopCoroutines(this, null, null); }
 }
 
 }
