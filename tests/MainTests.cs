@@ -1,4 +1,4 @@
-// Jobs 3-8 and 16-24: the main scene as a player uses it, by taps and waits, reading what the
+// The main scene as a player uses it, by taps and waits, reading what the
 // scene shows or what the game data holds. Only a test's own call completes or refunds a purchase
 // or earns offer-wall points.
 using System;

@@ -1,4 +1,4 @@
-// Job 25: the game data is saved encrypted and comes back at the next start; deleting the save
+// The game data is saved encrypted and comes back at the next start; deleting the save
 // gives the defaults.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 26: texts come from the language file, with fallbacks; tips never repeat the last one.
+// Texts come from the language file, with fallbacks; tips never repeat the last one.
 using System.Linq;
 using Xunit;
 
