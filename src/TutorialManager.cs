@@ -73,7 +73,7 @@ public class TutorialManager : MonoBehaviour {
 	void Start() {
         int tutorialStep = GameData.Instance.tutorialStep;
         // Step 99 means the tutorial is finished, so nothing is set up.
-        if(tutorialStep == 99) {
+        if(tutorialStep == GameData.TutorialStepFinished) {
             return;
         }
         Debug.Log("Tutorial Step:" + tutorialStep);
@@ -91,7 +91,7 @@ public class TutorialManager : MonoBehaviour {
 	{
         switch (step)
         {
-        case 0:
+        case GameData.TutorialStepStart:
             Debug.Log("Tutorial First Quest!");
             //First Quest
             yield return StartCoroutine(ShowLines("Tutorial.Start"));
@@ -100,10 +100,10 @@ public class TutorialManager : MonoBehaviour {
 			yield return StartCoroutine( Mask( selectItemsViewController.bottomButtonsController.playButton ) );
 
             // Set only after the play button is tapped, so quitting before that restarts step 0.
-            GameData.Instance.tutorialStep = 1;
+            GameData.Instance.tutorialStep = GameData.TutorialStepFirstQuest;
             break;
 
-        case 1:
+        case GameData.TutorialStepFirstQuest:
             Debug.Log("Tutorial Second Quest!");
             yield return StartCoroutine( WaitToShowViewController(questResultViewController) );
 
@@ -121,7 +121,7 @@ public class TutorialManager : MonoBehaviour {
             // Assigning tutorialStep may grant gold, so the gain is measured around the assignment
             // and shown as a reward.
             long gold = GameData.Instance.gold;
-            GameData.Instance.tutorialStep = 2;
+            GameData.Instance.tutorialStep = GameData.TutorialStepGotEquipGold;
             int goldDiff = (int)(GameData.Instance.gold - gold);
             yield return StartCoroutine(ShowMessage(string.Format(Utils.Translate("Format.GotGold"), goldDiff)));
             StartCoroutine( AudioManager.PlayClip("battleWin") );
@@ -132,7 +132,7 @@ public class TutorialManager : MonoBehaviour {
             yield return StartCoroutine(ShowLines("Tutorial.SummonSpirit"));
 
             int gem = GameData.Instance.gem;
-            GameData.Instance.tutorialStep = 3;
+            GameData.Instance.tutorialStep = GameData.TutorialStepGotSummonGems;
             int gemDiff = GameData.Instance.gem - gem;
             yield return StartCoroutine(ShowMessage(string.Format(Utils.Translate("Format.LevelUpMessageMultipleGems"), gemDiff)));
             StartCoroutine( AudioManager.PlayClip("battleWin") );
@@ -175,7 +175,7 @@ public class TutorialManager : MonoBehaviour {
             yield return StartCoroutine(ShowLines("Tutorial.BuyItem"));
 
             gold = GameData.Instance.gold;
-            GameData.Instance.tutorialStep = 4;
+            GameData.Instance.tutorialStep = GameData.TutorialStepBuyItem;
             goldDiff = (int)(GameData.Instance.gold - gold);
             yield return StartCoroutine(ShowMessage(string.Format(Utils.Translate("Format.GotGold"), goldDiff)));
             StartCoroutine( AudioManager.PlayClip("battleWin") );
@@ -186,14 +186,14 @@ public class TutorialManager : MonoBehaviour {
             yield return StartCoroutine( Mask( selectItemsViewController.bottomButtonsController.playButton ) );
 
             // Step 5 marks the second quest, which IsSecondQuest checks.
-            GameData.Instance.tutorialStep = 5;
+            GameData.Instance.tutorialStep = GameData.TutorialStepReStart;
             break;
-        case 2:
-        case 3:
-        case 4:
+        case GameData.TutorialStepGotEquipGold:
+        case GameData.TutorialStepGotSummonGems:
+        case GameData.TutorialStepBuyItem:
             // Closed midway through the second tutorial: the rewards still owed are given, and the
             // tutorial goes on in the second quest.
-            for (int next = step + 1; next <= 5; next++) {
+            for (int next = step + 1; next <= GameData.TutorialStepReStart; next++) {
                 GameData.Instance.tutorialStep = next;
             }
             break;
@@ -384,11 +384,11 @@ public class TutorialManager : MonoBehaviour {
 	}
 
     public bool IsFirstQuest() {
-        return GameData.Instance.tutorialStep == 1;
+        return GameData.Instance.tutorialStep == GameData.TutorialStepFirstQuest;
     }
 
     public bool IsSecondQuest() {
-        return GameData.Instance.tutorialStep == 5;
+        return GameData.Instance.tutorialStep == GameData.TutorialStepReStart;
     }
 
     /// <summary>
@@ -417,7 +417,7 @@ public class TutorialManager : MonoBehaviour {
 
         yield return StartCoroutine(GameManager.Instance().DisplayMessage(Utils.Translate("Tutorial.GoodLuck"), 0));
         // After the last in-quest message the tutorial is marked done.
-        GameData.Instance.tutorialStep = 99;
+        GameData.Instance.tutorialStep = GameData.TutorialStepFinished;
     }
 
     IEnumerator AddMonsterGaugeLittle() {
