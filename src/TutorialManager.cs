@@ -432,8 +432,7 @@ public class TutorialManager : MonoBehaviour {
     /// </summary>
     private Rect RectOfPanels() {
         float minX = float.MaxValue;
-        // float.MinValue is never 0, so minY starts at float.MaxValue.
-        float minY = float.MinValue == 0 ? 0 : float.MaxValue;
+        float minY = float.MaxValue;
         float maxX = float.MinValue;
         float maxY = float.MinValue;
         float panelSize = -1;
