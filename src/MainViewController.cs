@@ -129,7 +129,7 @@ public class MainViewController : BaseViewController {
 			Color color = spiritBGSprites[index].color;
 			// Open slots show their background at 0.85 alpha and locked slots fade to 0.1, keeping
 			// the sprite's own colour.
-			color.a = isOpen ? 0.85f : 0.1f;
+			color.a = isOpen ? Spirit.BGAlphaOn : Spirit.BGAlphaOff;
 			spiritBGSprites[index].color = color;
 
 			index++;

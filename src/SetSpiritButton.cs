@@ -47,7 +47,7 @@ public class SetSpiritButton : MonoBehaviour {
 
         Color color = spiritBGSprite.color;
 		// A dim background marks a closed block; 0.85 alpha marks an open one.
-		color.a = isOpen ? 0.85f : 0.1f;
+		color.a = isOpen ? Spirit.BGAlphaOn : Spirit.BGAlphaOff;
 		spiritBGSprite.color = color;
     }
     /// <summary>

@@ -46,7 +46,7 @@ public class SpiritCollectionItem : MonoBehaviour {
         
         Color color = bgSprite.color;
         // Spirits with a count of zero are drawn faded, so unowned ones stay visible but dim.
-        color.a = count > 0 ? 0.85f : 0.1f;
+        color.a = count > 0 ? Spirit.BGAlphaOn : Spirit.BGAlphaOff;
         bgSprite.color = color;
         
         iconSprite.SetSprite( spirit.spriteName );
