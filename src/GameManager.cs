@@ -438,31 +438,31 @@ public class GameManager : MonoBehaviour {
                 {
                     // Each level adds 20% of the current attack for SpiritTime seconds; attack 50
                     // at level 3 gives +30.
-                    var value = (int)Mathf.Floor((float)hero.attack * 0.2f * (float)spiritLevel);
+                    var value = (int)Mathf.Floor(hero.attack * 0.2f * spiritLevel);
                     StartCoroutine(hero.AddTemporaryAttack(value, SpiritTime));
                 }
                 break;
             case "Defense_Up":
                 {
-                    var value = (int)Mathf.Floor((float)hero.defense * 0.2f * (float)spiritLevel);
+                    var value = (int)Mathf.Floor(hero.defense * 0.2f * spiritLevel);
                     StartCoroutine(hero.AddTemporaryDefense(value, SpiritTime));
                 }
                 break;
             case "Attack_Down":
                 {
                     // Negated so the same add call lowers the monster's stat.
-                    var value = -(int)Mathf.Floor((float)currentMonster.attack * 0.2f * (float)spiritLevel);
+                    var value = -(int)Mathf.Floor(currentMonster.attack * 0.2f * spiritLevel);
                     StartCoroutine(currentMonster.AddTemporaryAttack(value, SpiritTime));
                 }
                 break;
             case "Defense_Down":
                 {
-                    var value = -(int)Mathf.Floor((float)currentMonster.defense * 0.2f * (float)spiritLevel);
+                    var value = -(int)Mathf.Floor(currentMonster.defense * 0.2f * spiritLevel);
                     StartCoroutine(currentMonster.AddTemporaryDefense(value, SpiritTime));
                 }
                 break;
             case "Shadow":
-                StartCoroutine(hero.AddEvadeRateTemporarily((float)spiritLevel * 0.1f, SpiritTime));
+                StartCoroutine(hero.AddEvadeRateTemporarily(spiritLevel * 0.1f, SpiritTime));
                 break;
             case "Light":
                 // Success chance in percent: level 1 gives 80, level 5 gives 100.
@@ -475,11 +475,11 @@ public class GameManager : MonoBehaviour {
                 }
                 break;
             case "Confusion":
-                StartCoroutine(currentMonster.AddConfusionRateTemporarily((float)spiritLevel * 0.1f, SpiritTime));
+                StartCoroutine(currentMonster.AddConfusionRateTemporarily(spiritLevel * 0.1f, SpiritTime));
                 break;
             case "Time":
                 // Cuts attack speed by 15% plus 7% per level; level 2 makes it 29% lower.
-                var inMetaRate = 0.07f * (float)spiritLevel + 0.15f;
+                var inMetaRate = 0.07f * spiritLevel + 0.15f;
                 var addAttackSpeed = -currentMonster.attackSpeed * inMetaRate;
                 StartCoroutine(currentMonster.AddAttackSpeedTemporarily(addAttackSpeed, SpiritTime));
                 break;

@@ -39,7 +39,7 @@ public class Hero : MonoBehaviour
 
 	public float hpRatio {
 		get {
-			return (float)hp / (float)maxHp;
+			return (float)hp / maxHp;
 		}
 	}
 

@@ -47,7 +47,7 @@ public class ItemButton : MonoBehaviour
 
         // goddess_charm never takes taps. The collider is only switched off here, never back on.
         if (!enabled || itemId.Equals("goddess_charm")) {
-            BoxCollider boxCollider = GetComponent<BoxCollider>() as BoxCollider;
+            BoxCollider boxCollider = GetComponent<BoxCollider>();
             boxCollider.enabled = false;
         }
     }

@@ -56,7 +56,7 @@ public class MessageAlertViewController : BaseAlertViewController {
 			titleTextMesh.text = value;
 			// Titles over 12 characters shrink horizontally, e.g. 20 characters gives 20 * -0.045
 			// + 1.54 = 0.64, never below 0.1.
-			float scale = value.Length > 12 ? Mathf.Max((float)value.Length * -0.045f + 1.54f, 0.1f) : 1f;
+			float scale = value.Length > 12 ? Mathf.Max(value.Length * -0.045f + 1.54f, 0.1f) : 1f;
 			titleTextMesh.scale = new Vector3(scale, 1, 1);
 			titleTextMesh.Commit();
 		}

@@ -147,7 +147,7 @@ public class QuestGUIBottomViewController : MonoBehaviour
 		}
 		// Starts from the opposite scale so the Y tween always runs fully from 0 to 1 when showing
 		// or 1 to 0 when hiding.
-		this.tips.transform.localScale = new Vector3(1f, (float)((!toShow) ? 1 : 0), 1f);
+		this.tips.transform.localScale = new Vector3(1f, (!toShow) ? 1 : 0, 1f);
 		yield return base.StartCoroutine(iTweenCoroutinizer.Run(iTween.Hash(new object[]
 		{
 			"time", 0.3f,
@@ -301,7 +301,7 @@ public class QuestGUIBottomViewController : MonoBehaviour
 		{
 			iTween.RotateBy(this.pannelsAnchor, options);
 		}));
-		float rotation = (float)random * 90f;
+		float rotation = random * 90f;
 		yield return base.StartCoroutine(iTweenCoroutinizer.Run(iTween.Hash(new object[]
 		{
 			"z", rotation - 1f,

@@ -51,9 +51,9 @@ public class QuestGameViewController : MonoBehaviour
 	{
 		Vector2 guiSize = MyApplication.GUI_SIZE;
 		// Letterbox fit: the GUI keeps its aspect and the smaller axis scale wins.
-		float scale = Mathf.Min((float)Screen.width / guiSize.x, (float)Screen.height / guiSize.y);
+		float scale = Mathf.Min(Screen.width / guiSize.x, Screen.height / guiSize.y);
 		float guiHeight = scale * guiSize.y;
-		float marginY = ((float)Screen.height - guiHeight) / 2f;
+		float marginY = (Screen.height - guiHeight) / 2f;
 		if (marginY < 0f)
 		{
 			marginY = 0f;
@@ -61,11 +61,11 @@ public class QuestGameViewController : MonoBehaviour
 		float viewHeight = scale * QuestGameViewController.height;
 		// Viewport Y counts from the bottom, so the 260-unit game view is placed just under the
 		// top margin.
-		float viewBottom = (float)Screen.height - (marginY + viewHeight);
-		float rectY = viewBottom / (float)Screen.height;
-		float rectHeight = viewHeight / (float)Screen.height;
+		float viewBottom = Screen.height - (marginY + viewHeight);
+		float rectY = viewBottom / Screen.height;
+		float rectHeight = viewHeight / Screen.height;
 		float viewWidth = scale * guiSize.x;
-		float rectWidth = viewWidth / (float)Screen.width;
+		float rectWidth = viewWidth / Screen.width;
 		this.gameCamera.rect = new Rect((1f - rectWidth) / 2f, rectY, rectWidth, rectHeight);
 	}
 

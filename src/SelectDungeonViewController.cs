@@ -27,7 +27,7 @@ public class SelectDungeonViewController : BaseViewController {
 		foreach (Dungeon dungeon in Dungeon.Dungeons) {
 			GameObject rowGameObject = Instantiate(dungeonRowPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 			rowGameObject.transform.parent = rowsParent;
-			rowGameObject.transform.localPosition = origin + (float)index * displacement;
+			rowGameObject.transform.localPosition = origin + index * displacement;
 
 			DungeonRow row = rowGameObject.GetComponent<DungeonRow>();
 			row.dungeon = dungeon;
