@@ -21,7 +21,7 @@ public class MyApplication : MonoBehaviour
 		Utils.FindToGenerate<MyTapjoyClient>().transform.parent = this.transform;
 		
 		// Plugins are set up once here, after their objects exist.
-		TQPlugin.SetupGameFeetAd();
+		TQPlugin.SetupGameFeatAd();
 		TQPlugin.SetupLobi(Utils.Translate("Hero"));
 	}
 	

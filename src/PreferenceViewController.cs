@@ -80,7 +80,7 @@ public class PreferenceViewController : BaseViewController {
 			screenRects.Add(screenRect);
 		}
 
-		TQPlugin.AddGameFeetIconAds(screenRects.ToArray());
+		TQPlugin.AddGameFeatIconAds(screenRects.ToArray());
 
 		base.DidPresent();
 	}
@@ -88,12 +88,12 @@ public class PreferenceViewController : BaseViewController {
 	protected override void WillDismiss(){
 		// Native icon ads sit outside the Unity view, so they must be removed whenever this view
 		// leaves or is destroyed.
-		TQPlugin.StopToRemoveGameFeetIconAd();
+		TQPlugin.StopToRemoveGameFeatIconAd();
 		base.WillDismiss();
 	}
 
 	private void OnDestroy(){
-		TQPlugin.StopToRemoveGameFeetIconAd();
+		TQPlugin.StopToRemoveGameFeatIconAd();
 
 		if(Debug.isDebugBuild){
 			debugButton.OnClick -= OnDebugButtonClick;
@@ -172,6 +172,6 @@ public class PreferenceViewController : BaseViewController {
 	}
 
 	private void OnFreeAppsButtonClick(){
-		TQPlugin.PresentGameFeetFullScreenAd();
+		TQPlugin.PresentGameFeatFullScreenAd();
 	}
 }

@@ -44,6 +44,6 @@ public class StaminaShopAlertViewController : BaseAlertViewController {
 	}
 
 	private void OnFreeAppsButtonClick() {
-		TQPlugin.PresentGameFeetFullScreenAd();
+		TQPlugin.PresentGameFeatFullScreenAd();
 	}
 }

@@ -130,7 +130,7 @@ public class TQPlugin : MonoBehaviour
 #endif
     }
 
-    public static void SetupGameFeetAd()
+    public static void SetupGameFeatAd()
     {
 #if UNITY_IPHONE || UNITY_ANDROID
         if (!IsOnAmazon()) {
@@ -139,7 +139,7 @@ public class TQPlugin : MonoBehaviour
 #endif
     }
     
-    public static void AddGameFeetIconAds(Rect[] rects)
+    public static void AddGameFeatIconAds(Rect[] rects)
     {
 #if UNITY_IPHONE || UNITY_ANDROID
         if (!IsOnAmazon()) {
@@ -153,7 +153,7 @@ public class TQPlugin : MonoBehaviour
 #endif
     }
 
-    public static void StopToRemoveGameFeetIconAd()
+    public static void StopToRemoveGameFeatIconAd()
     {
 #if UNITY_IPHONE || UNITY_ANDROID
         if (!IsOnAmazon()) {
@@ -163,7 +163,7 @@ public class TQPlugin : MonoBehaviour
 #endif
     }
     
-    public static void PresentGameFeetFullScreenAd()
+    public static void PresentGameFeatFullScreenAd()
     {
 #if UNITY_IPHONE || UNITY_ANDROID
         if (!IsOnAmazon()) {
