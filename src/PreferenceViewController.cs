@@ -128,11 +128,11 @@ public class PreferenceViewController : BaseViewController {
 		} else {
 			// Both purchase and restore show this alert once ad removal is owned, and it also
 			// turns the banner off.
-			ShowAlreadPurchasedAlert();
+			ShowAlreadyPurchasedAlert();
 		}
 	}
 
-	private void ShowAlreadPurchasedAlert(){
+	private void ShowAlreadyPurchasedAlert(){
 		MainUIManager.Instance().ShowMessageAlertView(
 			Utils.Translate("Label.Confirmation"),
 			Utils.Translate("AlreadyPurchased"));
@@ -143,7 +143,7 @@ public class PreferenceViewController : BaseViewController {
 		if(!BillingUtils.Instance.IsRemoveAdPurchased){
 			BillingUtils.Instance.RestoreTransactions();
 		} else {
-			ShowAlreadPurchasedAlert();
+			ShowAlreadyPurchasedAlert();
 		}
 	}
 

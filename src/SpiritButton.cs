@@ -18,7 +18,7 @@ public class SpiritButton : MonoBehaviour
     public Overlay overlay;
 
     Vector3 defaultBorderSpriteScale;
-    Vector3 defaultIconSpriceScale;
+    Vector3 defaultIconSpriteScale;
 
     private Spirit _spirit;
     public Spirit spirit {
@@ -89,14 +89,14 @@ public class SpiritButton : MonoBehaviour
 
     void OnScaleUpdate(float v) {
         borderSprite.scale = defaultBorderSpriteScale * v;
-        iconSprite.scale = defaultIconSpriceScale * v;
+        iconSprite.scale = defaultIconSpriteScale * v;
     }
 
     void Awake() {
         HideAccessory();
 
         defaultBorderSpriteScale = borderSprite.scale;
-        defaultIconSpriceScale = iconSprite.scale;
+        defaultIconSpriteScale = iconSprite.scale;
 
         // Starts empty and Start fills it, so the fill pulse plays on the first frame for a slot
         // holding a spirit.

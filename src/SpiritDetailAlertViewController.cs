@@ -34,7 +34,7 @@ public class SpiritDetailAlertViewController : BaseAlertViewController {
 		setButtonItem.OnClick += OnSetButtonClick;
 	}
 	
-	private bool IsButtonEnalbled() {
+	private bool IsButtonEnabled() {
 		int count = GameData.Instance.CountSpirit(spirit);
 		// Only owned spirits can be placed; a count of 0 greys out the button.
 		return count > 0;
@@ -42,7 +42,7 @@ public class SpiritDetailAlertViewController : BaseAlertViewController {
 	
 	private void UpdateUI() {
 		tk2dSlicedSprite buttonSprite = setButtonItem.GetComponent<tk2dSlicedSprite>();
-		if (IsButtonEnalbled()) {
+		if (IsButtonEnabled()) {
 			buttonSprite.color = setButtonTextMesh.color = Color.white;
 		}
 		else {
@@ -75,7 +75,7 @@ public class SpiritDetailAlertViewController : BaseAlertViewController {
 	
 	private void OnSetButtonClick() {
 		// The button stays clickable when grey, so this check is what blocks unowned spirits.
-		if (!IsButtonEnalbled()) {
+		if (!IsButtonEnabled()) {
 			return;
 		}
 		GameData.Instance.SetSpiritToBlock(spirit, blockIndex);
