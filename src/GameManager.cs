@@ -479,8 +479,8 @@ public class GameManager : MonoBehaviour {
                 break;
             case "Time":
                 // Cuts attack speed by 15% plus 7% per level; level 2 makes it 29% lower.
-                var inMetaRate = 0.07f * spiritLevel + 0.15f;
-                var addAttackSpeed = -currentMonster.attackSpeed * inMetaRate;
+                var slowdownRate = 0.07f * spiritLevel + 0.15f;
+                var addAttackSpeed = -currentMonster.attackSpeed * slowdownRate;
                 StartCoroutine(currentMonster.AddAttackSpeedTemporarily(addAttackSpeed, SpiritTime));
                 break;
         }

@@ -45,11 +45,11 @@ public class Monster {
 	               string linesBeforeKey, string linesAfterKey) {
 		// Stored attack is scaled by 10 / attackSpeed. Attack 5 at speed 2.0 gives floor(5 × 5.0)
 		// = 25. Attack 5 at speed 20 gives floor(2.5) = 2.
-		var ofs = 10.0f / attackSpeed;
+		var attackScale = 10.0f / attackSpeed;
 		_spriteName = spriteName;
 		_name = Utils.Translate(name);
 		_maxHp = _hp = hp;
-		_attack = (int) Mathf.Floor(attack * ofs);
+		_attack = (int) Mathf.Floor(attack * attackScale);
 		_defense = defense;
 		_gold = gold;
 		_exp = exp;
@@ -207,7 +207,7 @@ public class Monster {
 	/// <summary>
 	/// Returns the translated text for the stored key, or null when no key was given.
 	/// </summary>
-	public string linesAfterKey {
+	public string linesAfter {
 		get {
 			return _linesAfterKey != null ? Utils.Translate(_linesAfterKey) : null;
 		}

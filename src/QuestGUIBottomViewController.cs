@@ -340,7 +340,7 @@ public class QuestGUIBottomViewController : MonoBehaviour
 
 	public IEnumerator DisplayCharacterLines(Monster monster, bool before)
 	{
-		string lines = (!before) ? monster.linesAfterKey : monster.linesBefore;
+		string lines = (!before) ? monster.linesAfter : monster.linesBefore;
 		if (lines != null)
 		{
 			yield return base.StartCoroutine(this.characterLines.Speak(monster.name, lines));
