@@ -24,8 +24,7 @@ public class AnimateSpirit : MonoBehaviour {
 	private IEnumerator Animate() {
 		if (randomDelay) {
 			// Up to one second of random delay so several spirits do not sway in step.
-			float delay = Random.value;
-			yield return new WaitForSeconds(delay);
+			yield return new WaitForSeconds(Random.value);
 		}
 		float move, rotation;
 		if (autoScale && spiritSprite != null) {

@@ -93,8 +93,7 @@ public class BillingUtils : MonoBehaviour {
 
 	public bool IsRemoveAdPurchased {
 		get {
-			int count = Unibiller.GetPurchaseCount (PurchasableIdAdFree);
-			return (count > 0);
+			return Unibiller.GetPurchaseCount (PurchasableIdAdFree) > 0;
 		}
 	}
 

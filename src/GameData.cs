@@ -157,8 +157,7 @@ public class GameData
 		if (nextLevel == null) {
 			return -1;
 		}
-		int nextEXP = nextLevel.exp;
-		return nextEXP - exp;
+		return nextLevel.exp - exp;
 	}
 	
 	private HeroLevel NextLevel(HeroLevel level)
@@ -753,8 +752,7 @@ public class GameData
 
 	public void SaveCurrentDateTime()
 	{
-		long currentTicks = System.DateTime.UtcNow.Ticks;
-		lastPauseTime = currentTicks;
+		lastPauseTime = System.DateTime.UtcNow.Ticks;
 	}
 	
 	public void AddOfflineSecondsToStaminaTime()

@@ -42,15 +42,11 @@ public class GameFeatObserver : MonoBehaviour {
 	/// removes the icons.
 	/// </summary>
 	private void OnGUI() {
-		Rect rect = new Rect(10, 10, 400, 100);
-		bool result = GUI.Button (rect, "GAME FEAT");
-		if(result)
+		if(GUI.Button (new Rect(10, 10, 400, 100), "GAME FEAT"))
 		{
 			loadGF();
 		}
-		Rect rect2 = new Rect(10, 110, 400, 100);
-		bool result2 = GUI.Button (rect2, "remove icon");
-		if(result2)
+		if(GUI.Button (new Rect(10, 110, 400, 100), "remove icon"))
 		{
 			removeIconAd();
 		}

@@ -135,8 +135,7 @@ public class Hero : MonoBehaviour
 		// about 3.06%.
 		var isCritical = Random.value < 0.015625f + weapon.criticalRate;
 		StartCoroutine(AudioManager.PlayClip(isCritical ? "attackCritical" : "attack"));
-		var damage = CalculateDamage(attack, monster.defense, isCritical);
-		return damage;
+		return CalculateDamage(attack, monster.defense, isCritical);
 	}
 
 	public int AttackFromMonster(Monster monster)

@@ -145,8 +145,7 @@ public class ShopViewController : BaseViewController {
 
 		// Summoning is refused with an alert when every spirit is already at max level, before any
 		// gems are spent.
-		bool allSpiritsMaxLevel = GameData.Instance.AreAllSpiritsMaxLevel();
-		if(allSpiritsMaxLevel) {
+		if(GameData.Instance.AreAllSpiritsMaxLevel()) {
 			ShowAlertView(allSpiritsLevelMaxAlertViewController);
 			return;
 		}

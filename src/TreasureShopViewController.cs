@@ -46,8 +46,7 @@ public class TreasureShopViewController : BaseViewController
             Debug.Log(BillingUtils.Instance);
             Debug.Log(BillingUtils.Instance.GemItems);
             foreach (GemPurchasableItem item in BillingUtils.Instance.GemItems) {
-                GemTreasure treasure = new GemTreasure(item);
-                treasures.Add(treasure);
+                treasures.Add(new GemTreasure(item));
             }
         }
 
